@@ -1,0 +1,12 @@
+namespace App.Codes
+{
+    /// <summary>
+    /// Unknown is 0, so default(ResultKind) and unset fields read as Unknown.
+    /// </summary>
+    public enum ResultKind
+    {
+        Unknown,
+        Active,
+        Inactive
+    }
+}
