@@ -18,6 +18,16 @@ namespace TorlaLia.CommLibrary.Entity
             set { this._UID = value; }
         }
 
+        /// <summary>
+        /// The UID under the name the sync and schedule code reads it by.
+        /// </summary>
+        [XmlIgnore]
+        public long Int64_0
+        {
+            get { return this._UID; }
+            set { this._UID = value; }
+        }
+
         #region ICloneable 成員
 
         /// <summary>

@@ -33,5 +33,7 @@ namespace TorlaLia.SyncNavigator.CommLib.LogService.Entity
 
         START_FAIL_POOL_IS_LIMITED = 40001,
         START_FAIL_IS_ALREADY_IN_SCH = 40002,
+
+        SYNC_GLOBAL_RUN_OTHER_PROJ_ERROR = 72002,
     }
 }

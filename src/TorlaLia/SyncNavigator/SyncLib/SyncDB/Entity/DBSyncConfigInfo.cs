@@ -1,6 +1,5 @@
 using System;
 
-using TorlaLia.SyncNavigator.SyncLib.SyncDB.Enum;
 
 namespace TorlaLia.SyncNavigator.SyncLib.SyncDB.Entity
 {

@@ -2,10 +2,7 @@ using System;
 using System.Xml.Serialization;
 using TorlaLia.SyncNavigator.SyncLib.SyncDB.Entity;
 
-using TorlaLia.CommLibrary.DataUtils;
 using TorlaLia.CommLibrary.Entity;
-using TorlaLia.CommLibrary.FileUtils;
-using TorlaLia.CommLibrary.Global;
 
 namespace TorlaLia.SyncNavigator.CommLib.SyncService.SyncDB.Entity
 {

@@ -1,0 +1,12 @@
+using System;
+
+namespace App.Controls
+{
+    public class ItemEventArgs : EventArgs
+    {
+    }
+
+    public class ItemModel
+    {
+    }
+}

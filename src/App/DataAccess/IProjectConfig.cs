@@ -1,0 +1,6 @@
+namespace App.DataAccess
+{
+    public interface IProjectConfig
+    {
+    }
+}

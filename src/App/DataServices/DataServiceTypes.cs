@@ -1,0 +1,10 @@
+namespace App.DataServices
+{
+    public class LoginUser
+    {
+    }
+
+    public class ReportDocument
+    {
+    }
+}

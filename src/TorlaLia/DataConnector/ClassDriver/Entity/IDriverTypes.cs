@@ -1,0 +1,14 @@
+namespace TorlaLia.DataConnector.ClassDriver.Entity
+{
+    public enum IDriverColumnType
+    {
+        Normal,
+        Key,
+    }
+
+    public enum IDriverReferType
+    {
+        MainKey,
+        ReferKey,
+    }
+}
