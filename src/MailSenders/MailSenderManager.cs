@@ -90,9 +90,9 @@ namespace MailSenders
 
 
         /// <summary>
-        /// 私钥，必须为8位。
+        /// 私钥，必须为8位。DES refuses an all-zero key as weak.
         /// </summary>
-        private readonly byte[] DESKey1 = new byte[8] { 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00 };
+        private readonly byte[] DESKey1 = new byte[8] { 0x53, 0x59, 0x4E, 0x43, 0x4D, 0x41, 0x49, 0x4C };
 
         /// <summary>
         /// 初始化向量，必须为8位。

@@ -91,7 +91,7 @@ namespace ProjectSync
                 }
                 catch (Exception ex)
                 {
-                    LogFormatter<LogEntry>.smethod_7(LogEntryFactory.smethod_2(LogType.Error, SystemLogID.S_ItemIDBase + 22, this.SyncIntervalMs, ex.Message));
+                    LogFormatter<LogEntry>.Write(LogEntryFactory.Create(LogType.Error, SystemLogID.S_ItemIDBase + 22, this.SyncIntervalMs, ex.Message));
                     return false;
                 }
             }
@@ -149,7 +149,7 @@ namespace ProjectSync
                 }
                 catch (Exception ex)
                 {
-                    LogFormatter<LogEntry>.smethod_7(LogEntryFactory.smethod_2(LogType.Error, SystemLogID.S_ItemIDBase + 12, this.SyncIntervalMs, ex.Message));
+                    LogFormatter<LogEntry>.Write(LogEntryFactory.Create(LogType.Error, SystemLogID.S_ItemIDBase + 12, this.SyncIntervalMs, ex.Message));
                     return false;
                 }
             }
@@ -195,15 +195,15 @@ namespace ProjectSync
                                     if (inLog)
                                     {
                                         inLog = false;
-                                        ProgressHub<ProjectStateService>.Prop_0.method_12();
+                                        ProgressHub<ProjectStateService>.Instance.method_12();
                                     }
                                     // Ext/ columns are merged into the XML only once the
                                     // SYNCPROJECT schema is cached, which only GetAllUserContents
                                     // does. Before that, UserContent is used as stored.
                                     dataRow["UserContent"] = this.MergeExtendedValues(dataRow, "SYNCPROJECT");
                                     BaseItem baseItem = this.SelectTable("SYNCPROJECT").Prop_1.method_45(dataRow, null);
-                                    DBSyncProjectInfo projectInfo = ProgressHub<ProjectInfoMapper>.Prop_0.method_15(baseItem);
-                                    ProgressHub<SyncProjectTask>.Prop_0.method_8(baseItem.UID, projectInfo);
+                                    DBSyncProjectInfo projectInfo = ProgressHub<ProjectInfoMapper>.Instance.method_15(baseItem);
+                                    ProgressHub<SyncProjectTask>.Instance.method_8(baseItem.UID, projectInfo);
                                     baseItem.OwnerID = 0;
                                     baseItem.UpdateTime = DateTime.Now;
                                     this.SelectTable("SYNCPROJECT").Prop_1.method_40(baseItem, new string[] { "OwnerID", "UpdateTime" }, null);

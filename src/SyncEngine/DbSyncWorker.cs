@@ -2001,9 +2001,9 @@ namespace SyncEngine
                                             // Traffic is reported only when a ReportTraffic
                                             // handler is set. It counts only the rows written
                                             // without errors.
-                                            if (App.Models.ProgressHub<MailCallbacks.MailHandlers>.Prop_0.ReportTraffic != null)
+                                            if (App.Models.ProgressHub<MailCallbacks.MailHandlers>.Instance.ReportTraffic != null)
                                             {
-                                                App.Models.ProgressHub<MailCallbacks.MailHandlers>.Prop_0.ReportTraffic(numAfterMerge);
+                                                App.Models.ProgressHub<MailCallbacks.MailHandlers>.Instance.ReportTraffic(numAfterMerge);
                                             }
                                             itemState.AddCount = addRows;
                                             itemState.FailCount = failRows;
@@ -2230,7 +2230,7 @@ namespace SyncEngine
             }
             if (needLog && this.writeSyncLog)
             {
-                ns69.LogFormatter<LogMessageMapping.LogEntryType>.smethod_7(LogMessageMapping.LogEntryFactory2.smethod_2((isError ? LogType.LOG_TASK_ERROR : LogType.LOG_TASK_INFO), DBSyncLogID.SYNC_PROJECT_CHANGED, this.sourceId, new string[] { ns69.LogFormatter<LogMessageMapping.LogEntryType>.smethod_3(messageCode) }, args));
+                ns69.LogFormatter<LogMessageMapping.LogEntryType>.Write(LogMessageMapping.LogEntryFactory2.Create((isError ? LogType.LOG_TASK_ERROR : LogType.LOG_TASK_INFO), DBSyncLogID.SYNC_PROJECT_CHANGED, this.sourceId, new string[] { ns69.LogFormatter<LogMessageMapping.LogEntryType>.smethod_3(messageCode) }, args));
             }
         }
         private void SetItemMessage(DBSyncProjectItemState itemState, DBSyncProjectStateMessageCode messageCode, string[] args, bool isError, float? progress = null, bool needLog = true)
@@ -2244,7 +2244,7 @@ namespace SyncEngine
 
             if (needLog && this.writeSyncLog)
             {
-                ns69.LogFormatter<LogMessageMapping.LogEntryType>.smethod_7(LogMessageMapping.LogEntryFactory2.smethod_2((isError ? LogType.LOG_TASK_ERROR : LogType.LOG_TASK_INFO), DBSyncLogID.SYNC_PROJECT_CHANGED, this.sourceId, new string[] { ns69.LogFormatter<LogMessageMapping.LogEntryType>.smethod_3(messageCode) }, args));
+                ns69.LogFormatter<LogMessageMapping.LogEntryType>.Write(LogMessageMapping.LogEntryFactory2.Create((isError ? LogType.LOG_TASK_ERROR : LogType.LOG_TASK_INFO), DBSyncLogID.SYNC_PROJECT_CHANGED, this.sourceId, new string[] { ns69.LogFormatter<LogMessageMapping.LogEntryType>.smethod_3(messageCode) }, args));
             }
         }
         /// <summary>
@@ -2276,7 +2276,7 @@ namespace SyncEngine
                     if (needSend)
                     {
                         this.SetProjectMessage(DBSyncProjectStateMessageCode.SYNC_GLOBAL_SEND_NOTIFY_ING, null, false, null, false);
-                        ns55.NotifierInvoker.smethod_0(curNotify, new object[] { this.projectState, isSucc }, ProjectSyncHelpers.smethod_4, App.Models.ProgressHub<MailCallbacks.MailHandlers>.Prop_0.FindSenderByLogin);
+                        ns55.NotifierInvoker.smethod_0(curNotify, new object[] { this.projectState, isSucc }, ProjectSyncHelpers.smethod_4, App.Models.ProgressHub<MailCallbacks.MailHandlers>.Instance.FindSenderByLogin);
                     }
                 }
                 catch (System.Exception ex)

@@ -35,7 +35,7 @@ namespace SyncNavigator.ProjectSync
         {
             List<ProjectSyncSession> list = new List<ProjectSyncSession>();
             // Every project is loaded, used or not. Unused ones get sessions with Boolean_0 false.
-            DBSyncProjectInfoColl projectInfos = ProgressHub<ProjectInfoMapper>.Prop_0.Select();
+            DBSyncProjectInfoColl projectInfos = ProgressHub<ProjectInfoMapper>.Instance.Select();
             ProjectSyncSession ci = null;
             foreach (DBSyncProjectInfo item in projectInfos.Items)
             {
@@ -48,7 +48,7 @@ namespace SyncNavigator.ProjectSync
         internal override ProjectSyncSession FindTaskItem(Int64 projectID)
         {
             // Returns null when no project has this ID.
-            DBSyncProjectInfo projInfo = ProgressHub<ProjectInfoMapper>.Prop_0.Select(projectID);
+            DBSyncProjectInfo projInfo = ProgressHub<ProjectInfoMapper>.Instance.Select(projectID);
             if (projInfo != null)
             {
                 ProjectSyncSession ci = this.CreateSession(projInfo);
@@ -84,7 +84,7 @@ namespace SyncNavigator.ProjectSync
                 }
                 ci.Prop_2 = itemState;
             }
-            DBSyncTaskScheduleInfoColl taskInfos = ProgressHub<TaskScheduleRepository>.Prop_0.SelectByPointID(projectInfo.Int64_0);
+            DBSyncTaskScheduleInfoColl taskInfos = ProgressHub<TaskScheduleRepository>.Instance.SelectByPointID(projectInfo.Int64_0);
             ci.Dictionary_0 = new Dictionary<DBSyncTaskScheduleInfo, DBSyncTaskScheduleState>();
             // A project counts as scheduled only if it is used and has at least one enabled
             // schedule. The dictionary is created either way, so it is empty rather than null when
@@ -192,8 +192,8 @@ namespace SyncNavigator.ProjectSync
                             {
                                 System.Threading.Thread.Sleep(downSpeed);
                             }
-                            Int64 projectID = ProgressHub<ProjectInfoMapper>.Prop_0.method_27(GClass32_0.Prop_0.ConfigInfo.Run_RunOtherProjectWhenSync_Succ);
-                            var result = ProgressHub<SyncProjectTask>.Prop_0.TryStartTask(projectID);
+                            Int64 projectID = ProgressHub<ProjectInfoMapper>.Instance.method_27(GClass32_0.Prop_0.ConfigInfo.Run_RunOtherProjectWhenSync_Succ);
+                            var result = ProgressHub<SyncProjectTask>.Instance.TryStartTask(projectID);
                             if (result != SyncInvokeResultCode.SUCC)
                             {
                                 success = false;
@@ -201,7 +201,7 @@ namespace SyncNavigator.ProjectSync
                                 GClass32_0.Prop_1.MessageCode = 72002;
                                 GClass32_0.Prop_1.MessageArgs = messageArgs;
                                 string[] logArgs = new string[] { LogFormatter<LogEntryType>.smethod_3(TorlaLia.SyncNavigator.SyncLib.SyncDB.Entity.DBSyncProjectStateMessageCode.SYNC_GLOBAL_RUN_OTHER_PROJ_ERROR) };
-                                LogFormatter<LogEntryType>.smethod_7(LogEntryFactory2.smethod_2(LogType.Error, DBSyncLogID.SYNC_GLOBAL_RUN_OTHER_PROJ_ERROR, this.Int64_0, logArgs, messageArgs));
+                                LogFormatter<LogEntryType>.Write(LogEntryFactory2.Create(LogType.Error, DBSyncLogID.SYNC_GLOBAL_RUN_OTHER_PROJ_ERROR, this.Int64_0, logArgs, messageArgs));
                             }
                         }
                     }
@@ -279,16 +279,16 @@ namespace SyncNavigator.ProjectSync
                     switch (this.SyncState_0)
                     {
                         case SyncState.IsSucc:
-                            LogFormatter<LogEntryType>.smethod_7(LogEntryFactory2.smethod_0((this.StartupType_0 == StartupType.User ? DBSyncLogID.SYNC_PROJECT_SUCC_USER : DBSyncLogID.SYNC_PROJECT_SUCC), this.Int64_0));
+                            LogFormatter<LogEntryType>.Write(LogEntryFactory2.Create((this.StartupType_0 == StartupType.User ? DBSyncLogID.SYNC_PROJECT_SUCC_USER : DBSyncLogID.SYNC_PROJECT_SUCC), this.Int64_0));
                             break;
                         case SyncState.IsRun:
-                            LogFormatter<LogEntryType>.smethod_7(LogEntryFactory2.smethod_0((this.StartupType_0 == StartupType.User ? DBSyncLogID.SYNC_STARTED_USER : DBSyncLogID.SYNC_STARTED_TASKSCHEDULE), this.Int64_0));
+                            LogFormatter<LogEntryType>.Write(LogEntryFactory2.Create((this.StartupType_0 == StartupType.User ? DBSyncLogID.SYNC_STARTED_USER : DBSyncLogID.SYNC_STARTED_TASKSCHEDULE), this.Int64_0));
                             break;
                         case SyncState.IsErr:
-                            LogFormatter<LogEntryType>.smethod_7(LogEntryFactory2.smethod_2(LogType.Error, DBSyncLogID.SYNC_STOPED_FAIL, this.Int64_0, null, null));
+                            LogFormatter<LogEntryType>.Write(LogEntryFactory2.Create(LogType.Error, DBSyncLogID.SYNC_STOPED_FAIL, this.Int64_0, null, null));
                             break;
                         case SyncState.IsAbort:
-                            LogFormatter<LogEntryType>.smethod_7(LogEntryFactory2.smethod_2(LogType.Alert, DBSyncLogID.SYNC_ABORTED, this.Int64_0, null, null));
+                            LogFormatter<LogEntryType>.Write(LogEntryFactory2.Create(LogType.Alert, DBSyncLogID.SYNC_ABORTED, this.Int64_0, null, null));
                             break;
                     }
                 }
@@ -312,7 +312,7 @@ namespace SyncNavigator.ProjectSync
                 default:
                     return;
             }
-            LogFormatter<LogEntryType>.smethod_7(LogEntryFactory2.smethod_0(logId, projectID));
+            LogFormatter<LogEntryType>.Write(LogEntryFactory2.Create(logId, projectID));
         }
     }
 }
