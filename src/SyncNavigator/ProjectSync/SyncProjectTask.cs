@@ -27,16 +27,16 @@ namespace SyncNavigator.ProjectSync
     /// </summary>
     public sealed class SyncProjectTask : TaskScheduleRunner<DBSyncProjectInfo, DBSyncProjectInfoColl, DBSyncProjectState, DBSyncProjectStateColl, DBSyncProjectItemState, DBSyncProjectItemStateColl, DBSyncTaskScheduleInfo, DBSyncTaskScheduleInfoColl, DBSyncTaskScheduleState, DBSyncTaskScheduleStateColl, SyncProjectTask>
     {
-        internal override ProjectWorkerBase CreateJob()
+        internal override ScheduleJob CreateJob()
         {
             return new ProjectWorker();
         }
-        protected override List<ProjectSyncSession> OnLoadTaskListData()
+        protected override List<TaskItem> OnLoadTaskListData()
         {
-            List<ProjectSyncSession> list = new List<ProjectSyncSession>();
-            // Every project is loaded, used or not. Unused ones get sessions with Boolean_0 false.
+            List<TaskItem> list = new List<TaskItem>();
+            // Every project is loaded, used or not. Unused ones get task items with IsSelected false.
             DBSyncProjectInfoColl projectInfos = ProgressHub<ProjectInfoMapper>.Instance.Select();
-            ProjectSyncSession ci = null;
+            TaskItem ci = null;
             foreach (DBSyncProjectInfo item in projectInfos.Items)
             {
                 ci = this.CreateSession(item);
@@ -45,34 +45,34 @@ namespace SyncNavigator.ProjectSync
             return list;
         }
 
-        internal override ProjectSyncSession FindTaskItem(Int64 projectID)
+        internal override TaskItem FindTaskItem(Int64 projectID)
         {
             // Returns null when no project has this ID.
             DBSyncProjectInfo projInfo = ProgressHub<ProjectInfoMapper>.Instance.Select(projectID);
             if (projInfo != null)
             {
-                ProjectSyncSession ci = this.CreateSession(projInfo);
+                TaskItem ci = this.CreateSession(projInfo);
                 return ci;
             }
             return null;
         }
 
-        private ProjectSyncSession CreateSession(DBSyncProjectInfo projectInfo)
+        private TaskItem CreateSession(DBSyncProjectInfo projectInfo)
         {
-            ProjectSyncSession ci = new ProjectSyncSession();
-            ci.Prop_0 = projectInfo;
+            TaskItem ci = new TaskItem();
+            ci.ProjectInfo = projectInfo;
             DBSyncProjectState state = new DBSyncProjectState();
             state.Int64_0 = projectInfo.Int64_0;
             state.Caption = projectInfo.Name;
             state.State = SyncState.IsWait;
             state.StartTime = null;
-            ci.Prop_1 = state;
-            // When TransContent is null, Prop_2 is left unassigned.
-            if (ci.Prop_0.TransContent != null)
+            ci.ProjectState = state;
+            // When TransContent is null, ItemStateColl is left unassigned.
+            if (ci.ProjectInfo.TransContent != null)
             {
                 DBSyncProjectItemStateColl itemState = new DBSyncProjectItemStateColl();
                 DBSyncProjectItemState item;
-                foreach (DBSyncProjectItem pitem in ci.Prop_0.TransContent)
+                foreach (DBSyncProjectItem pitem in ci.ProjectInfo.TransContent)
                 {
                     item = new DBSyncProjectItemState();
                     // Pre-increment, so each item state takes the next value after the
@@ -82,10 +82,10 @@ namespace SyncNavigator.ProjectSync
                     item.Caption = pitem.ToDisplaySourceName(".");
                     itemState.Items.Add(item);
                 }
-                ci.Prop_2 = itemState;
+                ci.ItemStateColl = itemState;
             }
             DBSyncTaskScheduleInfoColl taskInfos = ProgressHub<TaskScheduleRepository>.Instance.SelectByPointID(projectInfo.Int64_0);
-            ci.Dictionary_0 = new Dictionary<DBSyncTaskScheduleInfo, DBSyncTaskScheduleState>();
+            ci.ScheduleMap = new Dictionary<DBSyncTaskScheduleInfo, DBSyncTaskScheduleState>();
             // A project counts as scheduled only if it is used and has at least one enabled
             // schedule. The dictionary is created either way, so it is empty rather than null when
             // there are none.
@@ -114,7 +114,7 @@ namespace SyncNavigator.ProjectSync
                         // schedules 1 and 3 gets "A(1)" and "A(2)".
                         tss.ProjectName = projectInfo.Name + "(" + i++.ToString() + ")";
                         tss.TodayCounts = 0;
-                        ci.Dictionary_0.Add(item, tss);
+                        ci.ScheduleMap.Add(item, tss);
                     }
                 }
                 if (!hasUsedTask)
@@ -122,31 +122,31 @@ namespace SyncNavigator.ProjectSync
                     hasTask = false;
                 }
             }
-            ci.Boolean_0 = hasTask;
+            ci.IsSelected = hasTask;
             return ci;
         }
 
-        sealed class ProjectWorker : ProjectWorkerBase
+        sealed class ProjectWorker : ScheduleJob
         {
             public override Boolean OnWork()
             {
                 // Forced to one thread when SyncRuntimeOptions.Boolean_1 is set or no config is
                 // loaded. Values below 1 are raised to 1 below.
-                Int32 max = SyncRuntimeOptions.Boolean_1 ? 1 : GClass32_0.Prop_0.ConfigInfo == null ? 1 : GClass32_0.Prop_0.ConfigInfo.Optmize_MaxThreadCount;
+                Int32 max = SyncRuntimeOptions.Boolean_1 ? 1 : Item.ProjectInfo.ConfigInfo == null ? 1 : Item.ProjectInfo.ConfigInfo.Optmize_MaxThreadCount;
                 if (max < 1)
                 {
                     max = 1;
                 }
                 //毫秒
                 Int32 downSpeed = 0;
-                if (GClass32_0.Prop_0.ConfigInfo != null)
+                if (Item.ProjectInfo.ConfigInfo != null)
                 {
-                    if (GClass32_0.Prop_0.ConfigInfo.Other_UseDownspeeding == true)
+                    if (Item.ProjectInfo.ConfigInfo.Other_UseDownspeeding == true)
                     {
                         // The pause is clamped to 10..10000 ms, so a configured 5 becomes 10 and
                         // 20000 becomes 10000. Zero means no pause, which only happens when
                         // down-speeding is off or there is no config.
-                        downSpeed = GClass32_0.Prop_0.ConfigInfo.Other_UseDownspeedingVAL;
+                        downSpeed = Item.ProjectInfo.ConfigInfo.Other_UseDownspeedingVAL;
                         if (downSpeed < 10)
                         {
                             downSpeed = 10;
@@ -158,12 +158,12 @@ namespace SyncNavigator.ProjectSync
                     }
                 }
 
-                DbSyncWorker worker = new DbSyncWorker(CancellationTokenSource_0, max, ServiceConfig.SyncConnectRetryCount, this.Int64_0, GClass32_0.Prop_0, GClass32_0.Prop_1, GClass32_0.Prop_2, downSpeed);
+                DbSyncWorker worker = new DbSyncWorker(CancellationTokenSource_0, max, ServiceConfig.SyncConnectRetryCount, this.TaskId, Item.ProjectInfo, Item.ProjectState, Item.ItemStateColl, downSpeed);
                 Boolean success = false;
-                // Continuous mode needs Prop_0 set, IsContinuous true and
+                // Continuous mode needs ScheduleInfo set, IsContinuous true and
                 // SyncRuntimeOptions.Boolean_1 false. The loop ends only on cancellation, which is
                 // checked after each run finishes, so the returned result is that of the last run.
-                if (this.Prop_0 != null && this.Prop_0.IsContinuous && !(SyncRuntimeOptions.Boolean_1))
+                if (this.ScheduleInfo != null && this.ScheduleInfo.IsContinuous && !(SyncRuntimeOptions.Boolean_1))
                 {
                     while (true)
                     {
@@ -184,7 +184,7 @@ namespace SyncNavigator.ProjectSync
                     // the project state and writes an error log entry.
                     if (success == true)
                     {
-                        if (GClass32_0.Prop_0.ConfigInfo != null && !string.IsNullOrEmpty(GClass32_0.Prop_0.ConfigInfo.Run_RunOtherProjectWhenSync_Succ))
+                        if (Item.ProjectInfo.ConfigInfo != null && !string.IsNullOrEmpty(Item.ProjectInfo.ConfigInfo.Run_RunOtherProjectWhenSync_Succ))
                         {
                             // The same clamped pause is applied before starting the follow-up
                             // project.
@@ -192,16 +192,16 @@ namespace SyncNavigator.ProjectSync
                             {
                                 System.Threading.Thread.Sleep(downSpeed);
                             }
-                            Int64 projectID = ProgressHub<ProjectInfoMapper>.Instance.method_27(GClass32_0.Prop_0.ConfigInfo.Run_RunOtherProjectWhenSync_Succ);
+                            Int64 projectID = ProgressHub<ProjectInfoMapper>.Instance.method_27(Item.ProjectInfo.ConfigInfo.Run_RunOtherProjectWhenSync_Succ);
                             var result = ProgressHub<SyncProjectTask>.Instance.TryStartTask(projectID);
                             if (result != SyncInvokeResultCode.SUCC)
                             {
                                 success = false;
                                 string[] messageArgs = new string[] { SyncInvokeResult.ParseMessage(result, (string[])null) };
-                                GClass32_0.Prop_1.MessageCode = 72002;
-                                GClass32_0.Prop_1.MessageArgs = messageArgs;
+                                Item.ProjectState.MessageCode = 72002;
+                                Item.ProjectState.MessageArgs = messageArgs;
                                 string[] logArgs = new string[] { LogFormatter<LogEntryType>.smethod_3(TorlaLia.SyncNavigator.SyncLib.SyncDB.Entity.DBSyncProjectStateMessageCode.SYNC_GLOBAL_RUN_OTHER_PROJ_ERROR) };
-                                LogFormatter<LogEntryType>.Write(LogEntryFactory2.Create(LogType.Error, DBSyncLogID.SYNC_GLOBAL_RUN_OTHER_PROJ_ERROR, this.Int64_0, logArgs, messageArgs));
+                                LogFormatter<LogEntryType>.Write(LogEntryFactory2.Create(LogType.Error, DBSyncLogID.SYNC_GLOBAL_RUN_OTHER_PROJ_ERROR, this.TaskId, logArgs, messageArgs));
                             }
                         }
                     }
@@ -215,8 +215,8 @@ namespace SyncNavigator.ProjectSync
                 // interleaves with a state update.
                 lock (this.gclass63_0)
                 {
-                    DBSyncProjectState syncProjState = GClass32_0.Prop_1;
-                    DBSyncProjectItemStateColl syncProjItemState = GClass32_0.Prop_2;
+                    DBSyncProjectState syncProjState = Item.ProjectState;
+                    DBSyncProjectItemStateColl syncProjItemState = Item.ItemStateColl;
 
                     syncProjState.ClearStatInfo();
                     foreach (DBSyncProjectItemState item in syncProjItemState.Items)
@@ -230,8 +230,8 @@ namespace SyncNavigator.ProjectSync
             {
                 lock (this.gclass63_0)
                 {
-                    DBSyncProjectState syncProjState = GClass32_0.Prop_1;
-                    DBSyncProjectItemStateColl projItemStateColl = GClass32_0.Prop_2;
+                    DBSyncProjectState syncProjState = Item.ProjectState;
+                    DBSyncProjectItemStateColl projItemStateColl = Item.ItemStateColl;
 
                     syncProjState.State = this.SyncState_0;
                     if (SyncStateHelper.smethod_1(this.SyncState_0))
@@ -251,26 +251,26 @@ namespace SyncNavigator.ProjectSync
                             }
                         }
                     }
-                    if (this.Prop_1 != null)
+                    if (this.ScheduleState != null)
                     {
                         if (this.SyncState_0 == SyncState.IsRun)
                         {
                             // Counted each time the job enters IsRun, so every run in continuous
                             // mode adds one.
-                            this.Prop_1.AddTotayCounts();
+                            this.ScheduleState.AddTotayCounts();
                         }
                         // PrevTime is stamped for every state that smethod_1 accepts. The next
                         // time is postponed only for system-started runs of automatic schedules.
                         // User-started runs leave it untouched.
                         if (SyncStateHelper.smethod_1(this.SyncState_0))
                         {
-                            this.Prop_1.PrevTime = DateTime.Now;
+                            this.ScheduleState.PrevTime = DateTime.Now;
 
-                            if (this.StartupType_0 == StartupType.System)
+                            if (this.Trigger == StartupType.System)
                             {
-                                if (this.Prop_0 != null && this.Prop_0.IsAutom == true)
+                                if (this.ScheduleInfo != null && this.ScheduleInfo.IsAutom == true)
                                 {
-                                    PostponeNextTime(this.Prop_0);
+                                    PostponeNextTime(this.ScheduleInfo);
                                 }
                             }
                         }
@@ -279,16 +279,16 @@ namespace SyncNavigator.ProjectSync
                     switch (this.SyncState_0)
                     {
                         case SyncState.IsSucc:
-                            LogFormatter<LogEntryType>.Write(LogEntryFactory2.Create((this.StartupType_0 == StartupType.User ? DBSyncLogID.SYNC_PROJECT_SUCC_USER : DBSyncLogID.SYNC_PROJECT_SUCC), this.Int64_0));
+                            LogFormatter<LogEntryType>.Write(LogEntryFactory2.Create((this.Trigger == StartupType.User ? DBSyncLogID.SYNC_STOPED_SUCC_MANUAL : DBSyncLogID.SYNC_STOPED_SUCC_TASKSCHEDULE), this.TaskId));
                             break;
                         case SyncState.IsRun:
-                            LogFormatter<LogEntryType>.Write(LogEntryFactory2.Create((this.StartupType_0 == StartupType.User ? DBSyncLogID.SYNC_STARTED_USER : DBSyncLogID.SYNC_STARTED_TASKSCHEDULE), this.Int64_0));
+                            LogFormatter<LogEntryType>.Write(LogEntryFactory2.Create((this.Trigger == StartupType.User ? DBSyncLogID.SYNC_STARTED_MANUAL : DBSyncLogID.SYNC_STARTED_TASKSCHEDULE), this.TaskId));
                             break;
                         case SyncState.IsErr:
-                            LogFormatter<LogEntryType>.Write(LogEntryFactory2.Create(LogType.Error, DBSyncLogID.SYNC_STOPED_FAIL, this.Int64_0, null, null));
+                            LogFormatter<LogEntryType>.Write(LogEntryFactory2.Create(LogType.Error, DBSyncLogID.SYNC_STOPED_FAIL, this.TaskId, null, null));
                             break;
                         case SyncState.IsAbort:
-                            LogFormatter<LogEntryType>.Write(LogEntryFactory2.Create(LogType.Alert, DBSyncLogID.SYNC_ABORTED, this.Int64_0, null, null));
+                            LogFormatter<LogEntryType>.Write(LogEntryFactory2.Create(LogType.Alert, DBSyncLogID.SYNC_ABORTED, this.TaskId, null, null));
                             break;
                     }
                 }

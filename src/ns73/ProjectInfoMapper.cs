@@ -1,0 +1,112 @@
+using TorlaLia.SyncNavigator.CommLib.LogService.Entity;
+using TorlaLia.SyncNavigator.CommLib.SyncService.SyncDB.Entity;
+using ns34;
+using ns38;
+
+namespace ns73
+{
+	/// <summary>
+	/// The sync projects, kept in SYNC_DATA/SYNC_PROJECT.xml. Callers get copies: what they change stays
+	/// out of the store until they pass it to Update.
+	/// </summary>
+	public class ProjectInfoMapper : PersistentCollection<DBSyncProjectInfo, DBSyncProjectInfoColl, ProjectInfoMapper>
+	{
+		private ProjectInfoMapper()
+		{
+			this.LoadDataByXMLFile();
+		}
+
+		protected override string DATA_SAVE_PATH
+		{
+			get { return "SYNC_DATA"; }
+		}
+
+		protected override string DATA_SAVE_FILE
+		{
+			get { return "SYNC_PROJECT"; }
+		}
+
+		protected override string APP_NAME
+		{
+			get { return "SYNC_PROJECT_MANAGER"; }
+		}
+
+		protected override SystemSource SourceID
+		{
+			get { return SystemSource.SYSTEM; }
+		}
+
+		/// <summary>
+		/// Every project, used or not.
+		/// </summary>
+		public DBSyncProjectInfoColl Select()
+		{
+			lock (lockObject)
+			{
+				return ObjectCloner.Clone<DBSyncProjectInfoColl>(DataColl);
+			}
+		}
+
+		/// <summary>
+		/// The project with this UID, or null.
+		/// </summary>
+		public DBSyncProjectInfo Select(long projectId)
+		{
+			lock (lockObject)
+			{
+				foreach (DBSyncProjectInfo item in DataColl.Items)
+				{
+					if (item.Id == projectId)
+					{
+						return ObjectCloner.Clone<DBSyncProjectInfo>(item);
+					}
+				}
+				return null;
+			}
+		}
+
+		/// <summary>
+		/// Stores the project in place of the one with its UID, or adds it.
+		/// </summary>
+		public bool Update(DBSyncProjectInfo projectInfo)
+		{
+			lock (lockObject)
+			{
+				DBSyncProjectInfoColl newColl = ObjectCloner.Clone<DBSyncProjectInfoColl>(DataColl);
+				DBSyncProjectInfo copy = ObjectCloner.Clone<DBSyncProjectInfo>(projectInfo);
+				int index = newColl.Items.FindIndex(p => p.Id == projectInfo.Id);
+				if (index >= 0)
+				{
+					newColl.Items[index] = copy;
+				}
+				else
+				{
+					newColl.Items.Add(copy);
+				}
+				if (newColl.IDENTITY < projectInfo.Id)
+				{
+					newColl.IDENTITY = projectInfo.Id;
+				}
+				return this.SaveData(newColl);
+			}
+		}
+
+		/// <summary>
+		/// The UID of the project with this name, 0 when there is none.
+		/// </summary>
+		public long method_27(string name)
+		{
+			lock (lockObject)
+			{
+				foreach (DBSyncProjectInfo item in DataColl.Items)
+				{
+					if (item.Name == name)
+					{
+						return item.Id;
+					}
+				}
+				return 0L;
+			}
+		}
+	}
+}
