@@ -34,7 +34,8 @@ namespace TorlaLia.DevFrameworkLib.TaskSchedule.Entity
         public bool IsUsed { get { return _isUsed; } set { _isUsed = value; } }
 
         /// <summary>
-        /// Started by the timer when due (false: only on request).
+        /// Automatic: started by the timer once NextTime is reached, then again AutorunInterval seconds after
+        /// each run (false: started at the planned times).
         /// </summary>
         public bool IsAutom { get { return _isAutom; } set { _isAutom = value; } }
 

@@ -1,0 +1,296 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Xml.Serialization;
+using App.Levels;
+using App.Models;
+using ns31;
+using ns35;
+using ns36;
+using ns73;
+using SyncNavigator.ProjectSync;
+using TorlaLia.DevFrameworkLib.TaskSchedule.Entity;
+using TorlaLia.SyncNavigator.CommLib.ScheduleService.TaskSchedule.Entity;
+using TorlaLia.SyncNavigator.CommLib.ScheduleService.TaskSchedule.SyncDB.Entity;
+using TorlaLia.SyncNavigator.CommLib.SyncService.Entity;
+using TorlaLia.SyncNavigator.CommLib.SyncService.SyncDB.Entity;
+using Xunit;
+
+namespace SyncService.Tests
+{
+    /// <summary>
+    /// The scheduler, its stores and the job pool are process-wide singletons: tests that use them share this
+    /// collection so they never run at the same time.
+    /// </summary>
+    [Collection("SyncProjectTask")]
+    public class SchedulerTests
+    {
+        private static DBSyncProjectInfo Project(long id, string name, bool used, params string[] tables)
+        {
+            var project = new DBSyncProjectInfo { Id = id, Name = name, IsUsed = used, TransContent = new DBSyncProjectItemColl() };
+            foreach (string table in tables)
+            {
+                project.TransContent.Add(new DBSyncProjectItem { Int64_0 = id * 10 + project.TransContent.Count + 1, SourceSchema = "db", SourceObjectName = table });
+            }
+            return project;
+        }
+
+        private static DBSyncTaskScheduleInfo Schedule(long id, long projectId, bool used, TaskScheduleCheckType type = TaskScheduleCheckType.Daily)
+        {
+            return new DBSyncTaskScheduleInfo { Int64_0 = id, PointID = projectId, IsUsed = used, IsAutom = false, CheckType = type, RunTime = DateTime.Now.AddHours(1) };
+        }
+
+        private static string StoreFile(string name)
+        {
+            return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SYNC_DATA", name + ".xml");
+        }
+
+        private static void WriteStoreFile<T>(string name, T coll)
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(StoreFile(name)));
+            using (var stream = File.Create(StoreFile(name)))
+            {
+                new XmlSerializer(typeof(T)).Serialize(stream, coll);
+            }
+        }
+
+        /// <summary>
+        /// Writes the store files, has the stores read them and reloads the scheduler's list.
+        /// </summary>
+        internal static SyncProjectTask LoadScheduler(IEnumerable<DBSyncProjectInfo> projects, params DBSyncTaskScheduleInfo[] schedules)
+        {
+            var projectColl = new DBSyncProjectInfoColl();
+            projectColl.Items.AddRange(projects);
+            var scheduleColl = new DBSyncTaskScheduleInfoColl();
+            scheduleColl.Items.AddRange(schedules);
+            WriteStoreFile("SYNC_PROJECT", projectColl);
+            WriteStoreFile("SYNC_TASK_SCHEDULE", scheduleColl);
+            Assert.True(ProgressHub<ProjectInfoMapper>.Instance.LoadDataByXMLFile());
+            Assert.True(ProgressHub<TaskScheduleRepository>.Instance.LoadDataByXMLFile());
+            SyncProjectTask task = ProgressHub<SyncProjectTask>.Instance;
+            task.ReloadTaskList();
+            return task;
+        }
+
+        private static SyncProjectTask LoadFourProjects()
+        {
+            return LoadScheduler(
+                new[] { Project(101, "Alpha", true, "t1", "t2"), Project(102, "Beta", true), Project(103, "Gamma", false, "t3"), Project(104, "Delta", true, "t4") },
+                Schedule(1, 101, true), Schedule(2, 101, false), Schedule(3, 101, true, TaskScheduleCheckType.Once), Schedule(4, 103, true), Schedule(5, 104, false));
+        }
+
+        internal static void WaitFor(Func<bool> condition, int timeoutMs = 30000)
+        {
+            var watch = Stopwatch.StartNew();
+            while (!condition())
+            {
+                Assert.True(watch.ElapsedMilliseconds < timeoutMs, "timed out");
+                Thread.Sleep(20);
+            }
+        }
+
+        [Fact]
+        public void ReloadTaskList_ReadsProjectsAndSchedulesFromTheStoreFiles()
+        {
+            SyncProjectTask task = LoadFourProjects();
+
+            // Only a used project with an enabled schedule is selected.
+            Assert.True(task.FindTaskItem(101).IsSelected);
+            Assert.False(task.FindTaskItem(102).IsSelected);
+            Assert.False(task.FindTaskItem(103).IsSelected);
+            Assert.False(task.FindTaskItem(104).IsSelected);
+            Assert.Null(task.FindTaskItem(105));
+
+            DBSyncTaskScheduleStateColl schedules = task.GetScheduleStates();
+            Assert.Equal(new[] { "Alpha(1)", "Alpha(2)" }, schedules.Items.Select(s => s.ProjectName));
+            Assert.Equal(new long[] { 1, 3 }, schedules.Items.Select(s => s.Int64_0));
+            Assert.True(schedules.Items[0].NextTime > DateTime.Now);
+
+            Assert.Equal(new long[] { 101, 102, 104 }, task.GetProjectStates().Items.Select(s => s.Int64_0));
+            Assert.Equal("Alpha", task.GetProjectState(101).Caption);
+            Assert.Null(task.GetProjectState(103));
+
+            DBSyncProjectItemStateColl items = task.GetProjectItemStates(101);
+            Assert.Equal(new[] { "db.t1", "db.t2" }, items.Items.Select(i => i.Caption));
+            Assert.Equal(new long[] { 1011, 1012 }, items.Items.Select(i => i.OwnerID));
+            Assert.Null(task.GetProjectItemStates(103));
+        }
+
+        [Fact]
+        public void TryStartTask_FindsNoUnusedProjectAndStopsAtTheLicence()
+        {
+            SyncProjectTask task = LoadFourProjects();
+
+            Assert.Equal(SyncInvokeResultCode.OBJ_NOT_FOUND, task.TryStartTask(0));
+            Assert.Equal(SyncInvokeResultCode.OBJ_NOT_FOUND, task.TryStartTask(999));
+            Assert.Equal(SyncInvokeResultCode.OBJ_NOT_FOUND, task.TryStartTask(103));
+            Assert.Equal(SyncInvokeResultCode.LICENSE_IS_EXPIRED, task.TryStartTask(101));
+            Assert.False(task.IsTaskInPool(101));
+            TaskSchedulePoolState pool = task.GetPoolState();
+            Assert.Equal(0, pool.RunCount);
+            Assert.Equal(0, pool.ArrayCount);
+            Assert.True(pool.MaxLimit >= 2);
+        }
+
+        [Fact]
+        public void States_AreCopiesAndRemoveTaskStoresTheChangedProject()
+        {
+            SyncProjectTask task = LoadFourProjects();
+
+            task.GetProjectStates().Items[0].State = SyncState.IsErr;
+            task.GetProjectState(101).Caption = "changed";
+            task.GetProjectItemStates(101).Items[0].Caption = "changed";
+            task.GetScheduleStates().Items[0].ProjectName = "changed";
+            Assert.Equal(SyncState.IsWait, task.GetProjectStates().Items[0].State);
+            Assert.Equal("Alpha", task.GetProjectState(101).Caption);
+            Assert.Equal("db.t1", task.GetProjectItemStates(101).Items[0].Caption);
+            Assert.Equal("Alpha(1)", task.GetScheduleStates().Items[0].ProjectName);
+
+            // Not in the list: nothing to stop. In the list but not in the pool: the pool knows no such job.
+            Assert.Equal(SyncInvokeResultCode.SUCC, task.GetStartResult(999));
+            Assert.Equal(SyncInvokeResultCode.OBJ_NOT_FOUND, task.GetStartResult(101));
+
+            DBSyncProjectInfo delta = ProgressHub<ProjectInfoMapper>.Instance.Select(104);
+            delta.Name = "Delta2";
+            Assert.True(task.RemoveTask(104, delta));
+            Assert.Equal(new long[] { 104, 101, 102 }, task.GetProjectStates().Items.Select(s => s.Int64_0));
+            Assert.Equal("Delta2", task.GetProjectState(104).Caption);
+            Assert.Equal(104, ProgressHub<ProjectInfoMapper>.Instance.method_27("Delta2"));
+            Assert.Equal(0, ProgressHub<ProjectInfoMapper>.Instance.method_27("Delta"));
+            using (var stream = File.OpenRead(StoreFile("SYNC_PROJECT")))
+            {
+                var stored = (DBSyncProjectInfoColl)new XmlSerializer(typeof(DBSyncProjectInfoColl)).Deserialize(stream);
+                Assert.Equal(new[] { "Alpha", "Beta", "Gamma", "Delta2" }, stored.Items.Select(p => p.Name));
+            }
+
+            // A new project is stored and put at the front; without a project the item is only read again.
+            Assert.True(task.RemoveTask(106, Project(106, "Zeta", true, "t6")));
+            Assert.Equal(106, task.GetProjectStates().Items[0].Int64_0);
+            Assert.True(task.RemoveTask(102));
+            Assert.Equal(new long[] { 102, 106, 104, 101 }, task.GetProjectStates().Items.Select(s => s.Int64_0));
+            Assert.False(task.RemoveTask(999));
+        }
+
+        [Fact]
+        public void ScheduleHelper_DueTimesAndNextTimes()
+        {
+            DateTime tenAgo = DateTime.Now.AddSeconds(-10);
+            Func<TaskScheduleCheckType, DateTime, Weekday[], TaskScheduleObject> make = (type, time, days) =>
+                new TaskScheduleObject { CheckType = type, RunTime = time, Weekdays = days.ToList(), IsAutom = false };
+            DateTime dailyTime = new DateTime(2001, 1, 1) + tenAgo.TimeOfDay;
+            Weekday today = (Weekday)tenAgo.DayOfWeek;
+            Weekday[] otherDays = Enum.GetValues(typeof(Weekday)).Cast<Weekday>().Where(d => d != today).ToArray();
+
+            Assert.True(TaskScheduleHelper.IsDue(make(TaskScheduleCheckType.Once, tenAgo, new Weekday[0]), 30));
+            Assert.False(TaskScheduleHelper.IsDue(make(TaskScheduleCheckType.Once, tenAgo, new Weekday[0]), 5));
+            Assert.False(TaskScheduleHelper.IsDue(make(TaskScheduleCheckType.Once, tenAgo.AddSeconds(60), new Weekday[0]), 30));
+            Assert.True(TaskScheduleHelper.IsDue(make(TaskScheduleCheckType.Daily, dailyTime, new Weekday[0]), 30));
+            Assert.False(TaskScheduleHelper.IsDue(make(TaskScheduleCheckType.Daily, dailyTime.AddMinutes(-1), new Weekday[0]), 30));
+            Assert.True(TaskScheduleHelper.IsDue(make(TaskScheduleCheckType.Weekly, dailyTime, new[] { today }), 30));
+            Assert.False(TaskScheduleHelper.IsDue(make(TaskScheduleCheckType.Weekly, dailyTime, otherDays), 30));
+            TaskScheduleObject unused = make(TaskScheduleCheckType.Daily, dailyTime, new Weekday[0]);
+            unused.IsUsed = false;
+            Assert.False(TaskScheduleHelper.IsDue(unused, 30));
+
+            // A once-schedule whose time has passed expires and has no next time.
+            TaskScheduleObject once = make(TaskScheduleCheckType.Once, tenAgo, new Weekday[0]);
+            TaskScheduleHelper.smethod_7(once);
+            Assert.True(once.IsExpired);
+            Assert.Null(once.NextTime);
+            Assert.False(TaskScheduleHelper.IsDue(once, 30));
+            once = make(TaskScheduleCheckType.Once, tenAgo.AddHours(1), new Weekday[0]);
+            TaskScheduleHelper.smethod_7(once);
+            Assert.False(once.IsExpired);
+            Assert.Equal(tenAgo.AddHours(1), once.NextTime);
+
+            TaskScheduleObject daily = make(TaskScheduleCheckType.Daily, dailyTime, new Weekday[0]);
+            TaskScheduleHelper.smethod_7(daily);
+            Assert.Equal(tenAgo.AddDays(1), daily.NextTime);
+            TaskScheduleObject weekly = make(TaskScheduleCheckType.Weekly, dailyTime, new[] { today });
+            TaskScheduleHelper.smethod_7(weekly);
+            Assert.Equal(tenAgo.AddDays(7), weekly.NextTime);
+            weekly = make(TaskScheduleCheckType.Weekly, dailyTime, new Weekday[0]);
+            TaskScheduleHelper.smethod_7(weekly);
+            Assert.Null(weekly.NextTime);
+
+            Assert.True(TaskScheduleHelper.IsMinutesLater(DateTime.Now.AddMinutes(-5), 720));
+            Assert.False(TaskScheduleHelper.IsMinutesLater(DateTime.Now.AddMinutes(5), 720));
+            Assert.False(TaskScheduleHelper.IsMinutesLater(DateTime.Now.AddMinutes(-721), 720));
+        }
+
+        private class BlockingTask : PoolTask
+        {
+            public readonly ManualResetEventSlim Release = new ManualResetEventSlim();
+            public readonly List<SyncState> States = new List<SyncState>();
+            public bool Throw;
+
+            public override bool OnWork()
+            {
+                WaitHandle.WaitAny(new[] { this.Release.WaitHandle, this.CancellationTokenSource_0.Token.WaitHandle });
+                if (this.Throw)
+                {
+                    throw new InvalidOperationException("job failed");
+                }
+                return true;
+            }
+
+            protected override void OnStateChanged()
+            {
+                lock (this.States)
+                {
+                    this.States.Add(this.SyncState_0);
+                }
+            }
+
+            public SyncState[] Seen()
+            {
+                lock (this.States)
+                {
+                    return this.States.ToArray();
+                }
+            }
+        }
+
+        [Fact]
+        public void TaskPool_RunsUpToItsLimitQueuesTheRestAndStopsWithoutWaiting()
+        {
+            var pool = new TaskPool<BlockingTask>();
+            int limit = pool.MaxLimit;
+            BlockingTask[] tasks = Enumerable.Range(1, limit + 2).Select(i => new BlockingTask { TaskId = i }).ToArray();
+            foreach (BlockingTask t in tasks)
+            {
+                pool.Enqueue(t);
+            }
+            WaitFor(() => tasks.Take(limit).All(t => t.Seen().Length == 1));
+            Assert.Equal(limit, pool.RunCount);
+            Assert.Equal(2, pool.QueueCount);
+            Assert.True(pool.IsLimited);
+            Assert.True(pool.Contains(limit + 2));
+
+            // A queued job leaves the queue and never runs; a running one is cancelled.
+            Assert.Equal(SyncInvokeResultCode.SUCC, pool.Stop(limit + 2));
+            Assert.False(pool.Contains(limit + 2));
+            Assert.Equal(SyncInvokeResultCode.OBJ_NOT_FOUND, pool.Stop(999));
+            Assert.Equal(SyncInvokeResultCode.SUCC, pool.Stop(1));
+            WaitFor(() => tasks[0].Seen().Length == 2);
+            Assert.Equal(new[] { SyncState.IsRun, SyncState.IsAbort }, tasks[0].Seen());
+
+            // The freed slot starts the queued job without a Refresh.
+            WaitFor(() => tasks[limit].Seen().Length == 1);
+            tasks[1].Throw = true;
+            foreach (BlockingTask t in tasks)
+            {
+                t.Release.Set();
+            }
+            WaitFor(() => pool.RunCount == 0);
+            Assert.Equal(new[] { SyncState.IsRun, SyncState.IsErr }, tasks[1].Seen());
+            Assert.Equal(new[] { SyncState.IsRun, SyncState.IsSucc }, tasks[limit].Seen());
+            Assert.Empty(tasks[limit + 1].Seen());
+            Assert.False(pool.Contains(1));
+            Assert.False(pool.IsLimited);
+        }
+    }
+}
