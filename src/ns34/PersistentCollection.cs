@@ -14,6 +14,7 @@ namespace ns34
 	/// empty collection. Read and write failures are written to the system log with SourceID and APP_NAME.
 	/// </summary>
 	public abstract class PersistentCollection<T, TColl, TSelf> : ProgressHub<TSelf>
+		where T : IVersionedItem
 		where TColl : BaseIdeList<T>, new()
 		where TSelf : PersistentCollection<T, TColl, TSelf>
 	{
