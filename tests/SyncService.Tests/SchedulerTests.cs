@@ -3,20 +3,27 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Xml.Serialization;
 using App.Levels;
 using App.Models;
+using Configuration;
+using MySqlConnector;
 using ns31;
 using ns35;
 using ns36;
 using ns73;
 using SyncNavigator.ProjectSync;
+using TorlaLia.DataConnector.Entity.ConnectionComplex;
 using TorlaLia.DevFrameworkLib.TaskSchedule.Entity;
+using TorlaLia.SyncNavigator.CommLib.LogService.Entity;
 using TorlaLia.SyncNavigator.CommLib.ScheduleService.TaskSchedule.Entity;
 using TorlaLia.SyncNavigator.CommLib.ScheduleService.TaskSchedule.SyncDB.Entity;
 using TorlaLia.SyncNavigator.CommLib.SyncService.Entity;
 using TorlaLia.SyncNavigator.CommLib.SyncService.SyncDB.Entity;
+using TorlaLia.SyncNavigator.SyncLib.Entity;
+using TorlaLia.SyncNavigator.SyncLib.SyncDB.Entity;
 using Xunit;
 
 namespace SyncService.Tests
@@ -291,6 +298,187 @@ namespace SyncService.Tests
             Assert.Empty(tasks[limit + 1].Seen());
             Assert.False(pool.Contains(1));
             Assert.False(pool.IsLimited);
+        }
+
+        private static readonly MySqlConnectionStringBuilder env = new MySqlConnectionStringBuilder(
+            Environment.GetEnvironmentVariable("SYNC_TEST_MYSQL") ?? "Server=127.0.0.1;Port=3307;User ID=sync;Password=syncpw");
+
+        private static MySqlConnection Open()
+        {
+            var connection = new MySqlConnection(env.ConnectionString);
+            connection.Open();
+            return connection;
+        }
+
+        private static long Scalar(string sql)
+        {
+            using (MySqlConnection connection = Open())
+            using (var command = new MySqlCommand(sql, connection))
+            {
+                return Convert.ToInt64(command.ExecuteScalar());
+            }
+        }
+
+        /// <summary>
+        /// A used MySQL-to-MySQL project; each table is copied to table_projectId.
+        /// </summary>
+        private static DBSyncProjectInfo DbProject(long id, string source, string dest, string password, params string[] tables)
+        {
+            DBSyncProjectInfo project = Project(id, "P" + id, true, tables);
+            Func<string, string, SyncAddress> address = (db, pwd) => new SyncAddress
+            {
+                SyncerName = "MySQL-SYNCER", ConnAddress = env.Server + ":" + env.Port, DbCatalog = db, ConnUserID = env.UserID,
+                ConnUserPwd = pwd, ConnectionComplex = new Connection_MySQL(), ConnectionTimeout = 10, CommandTimeout = 60
+            };
+            project.SourceAddress = address(source, password ?? env.Password);
+            project.DestAddress = address(dest, env.Password);
+            project.ConfigInfo = new DBSyncConfigInfo();
+            foreach (DBSyncProjectItem item in project.TransContent)
+            {
+                item.SourceSchema = null;
+                item.SourceObjectType = "TABLE";
+                item.DestObjectName = item.SourceObjectName + "_" + id;
+                item.TransContent = new DBSyncProjectItemTransContent();
+            }
+            return project;
+        }
+
+        private static T RunnerField<T>(SyncProjectTask task, string name)
+        {
+            return (T)typeof(SyncProjectTask).BaseType.GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(task);
+        }
+
+        /// <summary>
+        /// What TryStartTask and RunWork do behind the licence check: a job from CreateJob(), initialised for
+        /// the project's item in the scheduler's list, queued in the scheduler's own pool.
+        /// </summary>
+        private static void StartJob(SyncProjectTask task, long projectId, StartupType startupType)
+        {
+            SyncProjectTask.TaskItem item = RunnerField<List<SyncProjectTask.TaskItem>>(task, "taskList").First(i => i.ProjectInfo.Id == projectId);
+            SyncProjectTask.ScheduleJob job = task.CreateJob();
+            if (startupType == StartupType.System)
+            {
+                KeyValuePair<DBSyncTaskScheduleInfo, DBSyncTaskScheduleState> schedule = item.ScheduleMap.First();
+                job.Initialize(item, startupType, schedule.Key, schedule.Value);
+            }
+            else
+            {
+                job.Initialize(item, startupType, null, null);
+            }
+            RunnerField<TaskPool<SyncProjectTask.ScheduleJob>>(task, "taskPool").Enqueue(job);
+        }
+
+        private static bool Logged(int eventId, long sourceId)
+        {
+            string file = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "LOG", "DBSyncLog", DateTime.Now.ToString("yyyyMMdd") + ".log");
+            return File.ReadAllText(file).Contains("\t" + eventId + "\t" + sourceId + "\t");
+        }
+
+        private static void WithDatabases(Action<string, string> test, string tables)
+        {
+            string suffix = Guid.NewGuid().ToString("N").Substring(0, 12);
+            string source = "sch_s_" + suffix, dest = "sch_d_" + suffix;
+            using (MySqlConnection connection = Open())
+            {
+                new MySqlCommand(string.Format("CREATE DATABASE `{0}`; CREATE DATABASE `{1}`; USE `{0}`; {2}", source, dest, tables), connection).ExecuteNonQuery();
+            }
+            try
+            {
+                test(source, dest);
+            }
+            finally
+            {
+                using (MySqlConnection connection = Open())
+                {
+                    new MySqlCommand(string.Format("DROP DATABASE IF EXISTS `{0}`; DROP DATABASE IF EXISTS `{1}`", source, dest), connection).ExecuteNonQuery();
+                }
+            }
+        }
+
+        [Fact]
+        public void Run_ScheduleJobsRunTheWorkerAndReportTheirStates()
+        {
+            WithDatabases((source, dest) =>
+            {
+                long b = new Random().Next(1, 100000000) * 10L;
+                DBSyncProjectInfo follow = DbProject(b + 4, source, dest, null, "a");
+                follow.ConfigInfo.Run_RunOtherProjectWhenSync_Succ = "P" + (b + 1);
+                DBSyncTaskScheduleInfo automatic = Schedule(1, b + 3, true);
+                automatic.IsAutom = true;
+                SyncProjectTask task = LoadScheduler(new[] { DbProject(b + 1, source, dest, null, "a"), DbProject(b + 2, source, dest, "wrong", "a"), DbProject(b + 3, source, dest, null, "a"), follow }, automatic);
+
+                DateTime before = DateTime.Now;
+                StartJob(task, b + 1, StartupType.User);
+                StartJob(task, b + 2, StartupType.User);
+                StartJob(task, b + 3, StartupType.System);
+                StartJob(task, b + 4, StartupType.User);
+                Assert.True(task.IsTaskInPool(b + 4));
+                WaitFor(() => Enumerable.Range(1, 4).All(i => !task.IsTaskInPool(b + i)), 120000);
+
+                DBSyncProjectState state = task.GetProjectState(b + 1);
+                Assert.Equal(SyncState.IsSucc, state.State);
+                Assert.True(state.StopTime >= before);
+                Assert.Equal(3, Scalar(string.Format("SELECT COUNT(*) FROM `{0}`.`a_{1}`", dest, b + 1)));
+                Assert.True(Logged((int)DBSyncLogID.SYNC_STARTED_MANUAL, b + 1) && Logged((int)DBSyncLogID.SYNC_STOPED_SUCC_MANUAL, b + 1));
+
+                Assert.Equal(SyncState.IsErr, task.GetProjectState(b + 2).State);
+                Assert.True(Logged((int)DBSyncLogID.SYNC_STOPED_FAIL, b + 2));
+
+                // A system start of an automatic schedule counts the run and re-arms the schedule.
+                Assert.Equal(SyncState.IsSucc, task.GetProjectState(b + 3).State);
+                DBSyncTaskScheduleState schedule = task.GetScheduleStates().Items.Single();
+                Assert.Equal(1, schedule.TodayCounts);
+                Assert.True(schedule.PrevTime >= before);
+                Assert.InRange(schedule.NextTime.Value, before.AddSeconds(ServiceConfig.AutorunInterval), DateTime.Now.AddSeconds(ServiceConfig.AutorunInterval));
+                Assert.True(Logged((int)DBSyncLogID.SYNC_STARTED_TASKSCHEDULE, b + 3) && Logged((int)DBSyncLogID.SYNC_STOPED_SUCC_TASKSCHEDULE, b + 3));
+
+                // The follow-up project cannot start (licence), so the run fails with 72002.
+                state = task.GetProjectState(b + 4);
+                Assert.Equal(SyncState.IsErr, state.State);
+                Assert.Equal(72002, state.MessageCode);
+                Assert.Equal(new[] { "LICENSE_IS_EXPIRED" }, state.MessageArgs);
+                Assert.True(Logged(72002, b + 4));
+                Assert.Equal(3, Scalar(string.Format("SELECT COUNT(*) FROM `{0}`.`a_{1}`", dest, b + 4)));
+            }, "CREATE TABLE a (id INT PRIMARY KEY, v VARCHAR(20)); INSERT INTO a VALUES (1,'x'),(2,'y'),(3,'z');");
+        }
+
+        [Fact]
+        public void Stop_AbortsRunningJobsAndTheirUnfinishedItems()
+        {
+            WithDatabases((source, dest) =>
+            {
+                long b = new Random().Next(1, 100000000) * 10L;
+                DBSyncProjectInfo first = DbProject(b + 1, source, dest, null, "big", "a");
+                DBSyncProjectInfo second = DbProject(b + 2, source, dest, null, "big", "a");
+                first.ConfigInfo.Optmize_MaxThreadCount = second.ConfigInfo.Optmize_MaxThreadCount = 1;
+                SyncProjectTask task = LoadScheduler(new[] { first, second });
+
+                using (MySqlConnection locker = Open())
+                {
+                    // Both jobs wait on the locked source table until the lock goes.
+                    new MySqlCommand(string.Format("LOCK TABLES `{0}`.big WRITE", source), locker).ExecuteNonQuery();
+                    StartJob(task, b + 1, StartupType.User);
+                    StartJob(task, b + 2, StartupType.User);
+                    WaitFor(() => task.GetPoolState().RunCount == 2 && task.GetProjectStates().Items.All(s => s.State == SyncState.IsRun));
+                    Thread.Sleep(1500);
+                    Assert.True(task.IsTaskInPool(b + 1));
+                    Assert.Equal(SyncInvokeResultCode.SUCC, task.GetStartResult(b + 1));
+                    task.StopAllRunning();
+                }
+                WaitFor(() => !task.IsTaskInPool(b + 1) && !task.IsTaskInPool(b + 2), 120000);
+
+                foreach (long id in new[] { b + 1, b + 2 })
+                {
+                    DBSyncProjectState state = task.GetProjectState(id);
+                    Assert.Equal(SyncState.IsAbort, state.State);
+                    Assert.NotNull(state.StopTime);
+                    Assert.True(Logged((int)DBSyncLogID.SYNC_ABORTED, id));
+                    DBSyncProjectItemState[] aborted = task.GetProjectItemStates(id).Items.Where(i => i.State == SyncState.IsAbort).ToArray();
+                    Assert.NotEmpty(aborted);
+                    Assert.All(aborted, i => Assert.Equal(20010, i.MessageCode));
+                }
+            }, "CREATE TABLE big (id INT PRIMARY KEY, v VARCHAR(20)); INSERT INTO big VALUES (1,'x'),(2,'y');"
+                + " CREATE TABLE a (id INT PRIMARY KEY, v VARCHAR(20)); INSERT INTO a VALUES (1,'x');");
         }
     }
 }
