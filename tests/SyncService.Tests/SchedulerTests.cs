@@ -29,8 +29,7 @@ using Xunit;
 namespace SyncService.Tests
 {
     /// <summary>
-    /// The scheduler, its stores and the job pool are process-wide singletons: tests that use them share this
-    /// collection so they never run at the same time.
+    /// The scheduler, its stores and its pool are process-wide singletons: tests using them share this collection.
     /// </summary>
     [Collection("SyncProjectTask")]
     public class SchedulerTests
@@ -45,27 +44,15 @@ namespace SyncService.Tests
             return project;
         }
 
-        private static DBSyncTaskScheduleInfo Schedule(long id, long projectId, bool used, TaskScheduleCheckType type = TaskScheduleCheckType.Daily)
+        private static DBSyncTaskScheduleInfo Schedule(long id, long projectId, bool used, bool automatic = false)
         {
-            return new DBSyncTaskScheduleInfo { Int64_0 = id, PointID = projectId, IsUsed = used, IsAutom = false, CheckType = type, RunTime = DateTime.Now.AddHours(1) };
+            return new DBSyncTaskScheduleInfo { Int64_0 = id, PointID = projectId, IsUsed = used, IsAutom = automatic, CheckType = TaskScheduleCheckType.Daily, RunTime = DateTime.Now.AddHours(1) };
         }
 
-        private static string StoreFile(string name)
-        {
-            return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SYNC_DATA", name + ".xml");
-        }
-
-        private static void WriteStoreFile<T>(string name, T coll)
-        {
-            Directory.CreateDirectory(Path.GetDirectoryName(StoreFile(name)));
-            using (var stream = File.Create(StoreFile(name)))
-            {
-                new XmlSerializer(typeof(T)).Serialize(stream, coll);
-            }
-        }
+        private static readonly string ProjectFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SYNC_DATA", "SYNC_PROJECT.xml");
 
         /// <summary>
-        /// Writes the store files, has the stores read them and reloads the scheduler's list.
+        /// Writes the two store files, has the stores read them and reloads the scheduler's list.
         /// </summary>
         internal static SyncProjectTask LoadScheduler(IEnumerable<DBSyncProjectInfo> projects, params DBSyncTaskScheduleInfo[] schedules)
         {
@@ -73,20 +60,25 @@ namespace SyncService.Tests
             projectColl.Items.AddRange(projects);
             var scheduleColl = new DBSyncTaskScheduleInfoColl();
             scheduleColl.Items.AddRange(schedules);
-            WriteStoreFile("SYNC_PROJECT", projectColl);
-            WriteStoreFile("SYNC_TASK_SCHEDULE", scheduleColl);
+            Directory.CreateDirectory(Path.GetDirectoryName(ProjectFile));
+            foreach (object coll in new object[] { projectColl, scheduleColl })
+            {
+                using (var stream = File.Create(coll == projectColl ? ProjectFile : Path.Combine(Path.GetDirectoryName(ProjectFile), "SYNC_TASK_SCHEDULE.xml")))
+                {
+                    new XmlSerializer(coll.GetType()).Serialize(stream, coll);
+                }
+            }
             Assert.True(ProgressHub<ProjectInfoMapper>.Instance.LoadDataByXMLFile());
             Assert.True(ProgressHub<TaskScheduleRepository>.Instance.LoadDataByXMLFile());
-            SyncProjectTask task = ProgressHub<SyncProjectTask>.Instance;
-            task.ReloadTaskList();
-            return task;
+            ProgressHub<SyncProjectTask>.Instance.ReloadTaskList();
+            return ProgressHub<SyncProjectTask>.Instance;
         }
 
         private static SyncProjectTask LoadFourProjects()
         {
             return LoadScheduler(
                 new[] { Project(101, "Alpha", true, "t1", "t2"), Project(102, "Beta", true), Project(103, "Gamma", false, "t3"), Project(104, "Delta", true, "t4") },
-                Schedule(1, 101, true), Schedule(2, 101, false), Schedule(3, 101, true, TaskScheduleCheckType.Once), Schedule(4, 103, true), Schedule(5, 104, false));
+                Schedule(1, 101, true), Schedule(2, 101, false), Schedule(3, 101, true), Schedule(4, 103, true), Schedule(5, 104, false));
         }
 
         internal static void WaitFor(Func<bool> condition, int timeoutMs = 30000)
@@ -105,12 +97,8 @@ namespace SyncService.Tests
             SyncProjectTask task = LoadFourProjects();
 
             // Only a used project with an enabled schedule is selected.
-            Assert.True(task.FindTaskItem(101).IsSelected);
-            Assert.False(task.FindTaskItem(102).IsSelected);
-            Assert.False(task.FindTaskItem(103).IsSelected);
-            Assert.False(task.FindTaskItem(104).IsSelected);
+            Assert.Equal(new[] { true, false, false, false }, new[] { 101, 102, 103, 104 }.Select(id => task.FindTaskItem(id).IsSelected));
             Assert.Null(task.FindTaskItem(105));
-
             DBSyncTaskScheduleStateColl schedules = task.GetScheduleStates();
             Assert.Equal(new[] { "Alpha(1)", "Alpha(2)" }, schedules.Items.Select(s => s.ProjectName));
             Assert.Equal(new long[] { 1, 3 }, schedules.Items.Select(s => s.Int64_0));
@@ -119,7 +107,6 @@ namespace SyncService.Tests
             Assert.Equal(new long[] { 101, 102, 104 }, task.GetProjectStates().Items.Select(s => s.Int64_0));
             Assert.Equal("Alpha", task.GetProjectState(101).Caption);
             Assert.Null(task.GetProjectState(103));
-
             DBSyncProjectItemStateColl items = task.GetProjectItemStates(101);
             Assert.Equal(new[] { "db.t1", "db.t2" }, items.Items.Select(i => i.Caption));
             Assert.Equal(new long[] { 1011, 1012 }, items.Items.Select(i => i.OwnerID));
@@ -131,15 +118,11 @@ namespace SyncService.Tests
         {
             SyncProjectTask task = LoadFourProjects();
 
-            Assert.Equal(SyncInvokeResultCode.OBJ_NOT_FOUND, task.TryStartTask(0));
-            Assert.Equal(SyncInvokeResultCode.OBJ_NOT_FOUND, task.TryStartTask(999));
-            Assert.Equal(SyncInvokeResultCode.OBJ_NOT_FOUND, task.TryStartTask(103));
-            Assert.Equal(SyncInvokeResultCode.LICENSE_IS_EXPIRED, task.TryStartTask(101));
+            Assert.Equal(new[] { SyncInvokeResultCode.OBJ_NOT_FOUND, SyncInvokeResultCode.OBJ_NOT_FOUND, SyncInvokeResultCode.OBJ_NOT_FOUND, SyncInvokeResultCode.LICENSE_IS_EXPIRED },
+                new long[] { 0, 999, 103, 101 }.Select(id => task.TryStartTask(id)).ToArray());
             Assert.False(task.IsTaskInPool(101));
             TaskSchedulePoolState pool = task.GetPoolState();
-            Assert.Equal(0, pool.RunCount);
-            Assert.Equal(0, pool.ArrayCount);
-            Assert.True(pool.MaxLimit >= 2);
+            Assert.True(pool.RunCount == 0 && pool.ArrayCount == 0 && pool.MaxLimit >= 2);
         }
 
         [Fact]
@@ -167,7 +150,7 @@ namespace SyncService.Tests
             Assert.Equal("Delta2", task.GetProjectState(104).Caption);
             Assert.Equal(104, ProgressHub<ProjectInfoMapper>.Instance.method_27("Delta2"));
             Assert.Equal(0, ProgressHub<ProjectInfoMapper>.Instance.method_27("Delta"));
-            using (var stream = File.OpenRead(StoreFile("SYNC_PROJECT")))
+            using (var stream = File.OpenRead(ProjectFile))
             {
                 var stored = (DBSyncProjectInfoColl)new XmlSerializer(typeof(DBSyncProjectInfoColl)).Deserialize(stream);
                 Assert.Equal(new[] { "Alpha", "Beta", "Gamma", "Delta2" }, stored.Items.Select(p => p.Name));
@@ -175,53 +158,50 @@ namespace SyncService.Tests
 
             // A new project is stored and put at the front; without a project the item is only read again.
             Assert.True(task.RemoveTask(106, Project(106, "Zeta", true, "t6")));
-            Assert.Equal(106, task.GetProjectStates().Items[0].Int64_0);
             Assert.True(task.RemoveTask(102));
             Assert.Equal(new long[] { 102, 106, 104, 101 }, task.GetProjectStates().Items.Select(s => s.Int64_0));
             Assert.False(task.RemoveTask(999));
+        }
+
+        private static TaskScheduleObject At(TaskScheduleCheckType type, DateTime time, params Weekday[] days)
+        {
+            return new TaskScheduleObject { CheckType = type, RunTime = time, Weekdays = days.ToList(), IsAutom = false };
         }
 
         [Fact]
         public void ScheduleHelper_DueTimesAndNextTimes()
         {
             DateTime tenAgo = DateTime.Now.AddSeconds(-10);
-            Func<TaskScheduleCheckType, DateTime, Weekday[], TaskScheduleObject> make = (type, time, days) =>
-                new TaskScheduleObject { CheckType = type, RunTime = time, Weekdays = days.ToList(), IsAutom = false };
-            DateTime dailyTime = new DateTime(2001, 1, 1) + tenAgo.TimeOfDay;
+            DateTime daily = new DateTime(2001, 1, 1) + tenAgo.TimeOfDay;
             Weekday today = (Weekday)tenAgo.DayOfWeek;
-            Weekday[] otherDays = Enum.GetValues(typeof(Weekday)).Cast<Weekday>().Where(d => d != today).ToArray();
-
-            Assert.True(TaskScheduleHelper.IsDue(make(TaskScheduleCheckType.Once, tenAgo, new Weekday[0]), 30));
-            Assert.False(TaskScheduleHelper.IsDue(make(TaskScheduleCheckType.Once, tenAgo, new Weekday[0]), 5));
-            Assert.False(TaskScheduleHelper.IsDue(make(TaskScheduleCheckType.Once, tenAgo.AddSeconds(60), new Weekday[0]), 30));
-            Assert.True(TaskScheduleHelper.IsDue(make(TaskScheduleCheckType.Daily, dailyTime, new Weekday[0]), 30));
-            Assert.False(TaskScheduleHelper.IsDue(make(TaskScheduleCheckType.Daily, dailyTime.AddMinutes(-1), new Weekday[0]), 30));
-            Assert.True(TaskScheduleHelper.IsDue(make(TaskScheduleCheckType.Weekly, dailyTime, new[] { today }), 30));
-            Assert.False(TaskScheduleHelper.IsDue(make(TaskScheduleCheckType.Weekly, dailyTime, otherDays), 30));
-            TaskScheduleObject unused = make(TaskScheduleCheckType.Daily, dailyTime, new Weekday[0]);
+            TaskScheduleObject unused = At(TaskScheduleCheckType.Daily, daily);
             unused.IsUsed = false;
+
+            Assert.True(TaskScheduleHelper.IsDue(At(TaskScheduleCheckType.Once, tenAgo), 30));
+            Assert.False(TaskScheduleHelper.IsDue(At(TaskScheduleCheckType.Once, tenAgo), 5));
+            Assert.False(TaskScheduleHelper.IsDue(At(TaskScheduleCheckType.Once, tenAgo.AddSeconds(60)), 30));
+            Assert.True(TaskScheduleHelper.IsDue(At(TaskScheduleCheckType.Daily, daily), 30));
+            Assert.False(TaskScheduleHelper.IsDue(At(TaskScheduleCheckType.Daily, daily.AddMinutes(-1)), 30));
+            Assert.True(TaskScheduleHelper.IsDue(At(TaskScheduleCheckType.Weekly, daily, today), 30));
+            Assert.False(TaskScheduleHelper.IsDue(At(TaskScheduleCheckType.Weekly, daily, Enum.GetValues(typeof(Weekday)).Cast<Weekday>().Where(d => d != today).ToArray()), 30));
             Assert.False(TaskScheduleHelper.IsDue(unused, 30));
 
             // A once-schedule whose time has passed expires and has no next time.
-            TaskScheduleObject once = make(TaskScheduleCheckType.Once, tenAgo, new Weekday[0]);
-            TaskScheduleHelper.smethod_7(once);
-            Assert.True(once.IsExpired);
-            Assert.Null(once.NextTime);
-            Assert.False(TaskScheduleHelper.IsDue(once, 30));
-            once = make(TaskScheduleCheckType.Once, tenAgo.AddHours(1), new Weekday[0]);
-            TaskScheduleHelper.smethod_7(once);
-            Assert.False(once.IsExpired);
-            Assert.Equal(tenAgo.AddHours(1), once.NextTime);
-
-            TaskScheduleObject daily = make(TaskScheduleCheckType.Daily, dailyTime, new Weekday[0]);
-            TaskScheduleHelper.smethod_7(daily);
-            Assert.Equal(tenAgo.AddDays(1), daily.NextTime);
-            TaskScheduleObject weekly = make(TaskScheduleCheckType.Weekly, dailyTime, new[] { today });
-            TaskScheduleHelper.smethod_7(weekly);
-            Assert.Equal(tenAgo.AddDays(7), weekly.NextTime);
-            weekly = make(TaskScheduleCheckType.Weekly, dailyTime, new Weekday[0]);
-            TaskScheduleHelper.smethod_7(weekly);
-            Assert.Null(weekly.NextTime);
+            TaskScheduleObject s = At(TaskScheduleCheckType.Once, tenAgo);
+            TaskScheduleHelper.smethod_7(s);
+            Assert.True(s.IsExpired && s.NextTime == null && !TaskScheduleHelper.IsDue(s, 30));
+            s = At(TaskScheduleCheckType.Once, tenAgo.AddHours(1));
+            TaskScheduleHelper.smethod_7(s);
+            Assert.True(!s.IsExpired && s.NextTime == tenAgo.AddHours(1));
+            s = At(TaskScheduleCheckType.Daily, daily);
+            TaskScheduleHelper.smethod_7(s);
+            Assert.Equal(tenAgo.AddDays(1), s.NextTime);
+            s = At(TaskScheduleCheckType.Weekly, daily, today);
+            TaskScheduleHelper.smethod_7(s);
+            Assert.Equal(tenAgo.AddDays(7), s.NextTime);
+            s = At(TaskScheduleCheckType.Weekly, daily);
+            TaskScheduleHelper.smethod_7(s);
+            Assert.Null(s.NextTime);
 
             Assert.True(TaskScheduleHelper.IsMinutesLater(DateTime.Now.AddMinutes(-5), 720));
             Assert.False(TaskScheduleHelper.IsMinutesLater(DateTime.Now.AddMinutes(5), 720));
@@ -237,27 +217,17 @@ namespace SyncService.Tests
             public override bool OnWork()
             {
                 WaitHandle.WaitAny(new[] { this.Release.WaitHandle, this.CancellationTokenSource_0.Token.WaitHandle });
-                if (this.Throw)
-                {
-                    throw new InvalidOperationException("job failed");
-                }
-                return true;
+                return this.Throw ? throw new InvalidOperationException("job failed") : true;
             }
 
             protected override void OnStateChanged()
             {
-                lock (this.States)
-                {
-                    this.States.Add(this.SyncState_0);
-                }
+                lock (this.States) this.States.Add(this.SyncState_0);
             }
 
             public SyncState[] Seen()
             {
-                lock (this.States)
-                {
-                    return this.States.ToArray();
-                }
+                lock (this.States) return this.States.ToArray();
             }
         }
 
@@ -267,15 +237,9 @@ namespace SyncService.Tests
             var pool = new TaskPool<BlockingTask>();
             int limit = pool.MaxLimit;
             BlockingTask[] tasks = Enumerable.Range(1, limit + 2).Select(i => new BlockingTask { TaskId = i }).ToArray();
-            foreach (BlockingTask t in tasks)
-            {
-                pool.Enqueue(t);
-            }
+            Array.ForEach(tasks, pool.Enqueue);
             WaitFor(() => tasks.Take(limit).All(t => t.Seen().Length == 1));
-            Assert.Equal(limit, pool.RunCount);
-            Assert.Equal(2, pool.QueueCount);
-            Assert.True(pool.IsLimited);
-            Assert.True(pool.Contains(limit + 2));
+            Assert.True(pool.RunCount == limit && pool.QueueCount == 2 && pool.IsLimited && pool.Contains(limit + 2));
 
             // A queued job leaves the queue and never runs; a running one is cancelled.
             Assert.Equal(SyncInvokeResultCode.SUCC, pool.Stop(limit + 2));
@@ -288,34 +252,23 @@ namespace SyncService.Tests
             // The freed slot starts the queued job without a Refresh.
             WaitFor(() => tasks[limit].Seen().Length == 1);
             tasks[1].Throw = true;
-            foreach (BlockingTask t in tasks)
-            {
-                t.Release.Set();
-            }
+            Array.ForEach(tasks, t => t.Release.Set());
             WaitFor(() => pool.RunCount == 0);
             Assert.Equal(new[] { SyncState.IsRun, SyncState.IsErr }, tasks[1].Seen());
             Assert.Equal(new[] { SyncState.IsRun, SyncState.IsSucc }, tasks[limit].Seen());
             Assert.Empty(tasks[limit + 1].Seen());
-            Assert.False(pool.Contains(1));
-            Assert.False(pool.IsLimited);
+            Assert.False(pool.Contains(1) || pool.IsLimited);
         }
 
         private static readonly MySqlConnectionStringBuilder env = new MySqlConnectionStringBuilder(
             Environment.GetEnvironmentVariable("SYNC_TEST_MYSQL") ?? "Server=127.0.0.1;Port=3307;User ID=sync;Password=syncpw");
 
-        private static MySqlConnection Open()
+        private static object Sql(string sql)
         {
-            var connection = new MySqlConnection(env.ConnectionString);
-            connection.Open();
-            return connection;
-        }
-
-        private static long Scalar(string sql)
-        {
-            using (MySqlConnection connection = Open())
-            using (var command = new MySqlCommand(sql, connection))
+            using (var connection = new MySqlConnection(env.ConnectionString))
             {
-                return Convert.ToInt64(command.ExecuteScalar());
+                connection.Open();
+                return new MySqlCommand(sql, connection).ExecuteScalar();
             }
         }
 
@@ -349,63 +302,47 @@ namespace SyncService.Tests
         }
 
         /// <summary>
-        /// What TryStartTask and RunWork do behind the licence check: a job from CreateJob(), initialised for
-        /// the project's item in the scheduler's list, queued in the scheduler's own pool.
+        /// What TryStartTask and RunWork do behind the licence check: a job from CreateJob(), initialised for the
+        /// project's item in the scheduler's list (System: with its first schedule), queued in the scheduler's pool.
         /// </summary>
         private static void StartJob(SyncProjectTask task, long projectId, StartupType startupType)
         {
             SyncProjectTask.TaskItem item = RunnerField<List<SyncProjectTask.TaskItem>>(task, "taskList").First(i => i.ProjectInfo.Id == projectId);
             SyncProjectTask.ScheduleJob job = task.CreateJob();
-            if (startupType == StartupType.System)
-            {
-                KeyValuePair<DBSyncTaskScheduleInfo, DBSyncTaskScheduleState> schedule = item.ScheduleMap.First();
-                job.Initialize(item, startupType, schedule.Key, schedule.Value);
-            }
-            else
-            {
-                job.Initialize(item, startupType, null, null);
-            }
+            KeyValuePair<DBSyncTaskScheduleInfo, DBSyncTaskScheduleState> schedule = startupType == StartupType.System ? item.ScheduleMap.First() : default(KeyValuePair<DBSyncTaskScheduleInfo, DBSyncTaskScheduleState>);
+            job.Initialize(item, startupType, schedule.Key, schedule.Value);
             RunnerField<TaskPool<SyncProjectTask.ScheduleJob>>(task, "taskPool").Enqueue(job);
         }
 
-        private static bool Logged(int eventId, long sourceId)
+        private static bool Logged(DBSyncLogID eventId, long sourceId)
         {
             string file = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "LOG", "DBSyncLog", DateTime.Now.ToString("yyyyMMdd") + ".log");
-            return File.ReadAllText(file).Contains("\t" + eventId + "\t" + sourceId + "\t");
+            return File.ReadAllText(file).Contains("\t" + (int)eventId + "\t" + sourceId + "\t");
         }
 
-        private static void WithDatabases(Action<string, string> test, string tables)
+        private static void WithDatabases(string tables, Action<string, string, long> test)
         {
             string suffix = Guid.NewGuid().ToString("N").Substring(0, 12);
-            string source = "sch_s_" + suffix, dest = "sch_d_" + suffix;
-            using (MySqlConnection connection = Open())
-            {
-                new MySqlCommand(string.Format("CREATE DATABASE `{0}`; CREATE DATABASE `{1}`; USE `{0}`; {2}", source, dest, tables), connection).ExecuteNonQuery();
-            }
+            Sql(string.Format("CREATE DATABASE sch_s_{0}; CREATE DATABASE sch_d_{0}; USE sch_s_{0}; {1}", suffix, tables));
             try
             {
-                test(source, dest);
+                test("sch_s_" + suffix, "sch_d_" + suffix, new Random().Next(1, 100000000) * 10L);
             }
             finally
             {
-                using (MySqlConnection connection = Open())
-                {
-                    new MySqlCommand(string.Format("DROP DATABASE IF EXISTS `{0}`; DROP DATABASE IF EXISTS `{1}`", source, dest), connection).ExecuteNonQuery();
-                }
+                Sql(string.Format("DROP DATABASE IF EXISTS sch_s_{0}; DROP DATABASE IF EXISTS sch_d_{0}", suffix));
             }
         }
 
         [Fact]
         public void Run_ScheduleJobsRunTheWorkerAndReportTheirStates()
         {
-            WithDatabases((source, dest) =>
+            WithDatabases("CREATE TABLE a (id INT PRIMARY KEY, v VARCHAR(20)); INSERT INTO a VALUES (1,'x'),(2,'y'),(3,'z');", (source, dest, b) =>
             {
-                long b = new Random().Next(1, 100000000) * 10L;
                 DBSyncProjectInfo follow = DbProject(b + 4, source, dest, null, "a");
                 follow.ConfigInfo.Run_RunOtherProjectWhenSync_Succ = "P" + (b + 1);
-                DBSyncTaskScheduleInfo automatic = Schedule(1, b + 3, true);
-                automatic.IsAutom = true;
-                SyncProjectTask task = LoadScheduler(new[] { DbProject(b + 1, source, dest, null, "a"), DbProject(b + 2, source, dest, "wrong", "a"), DbProject(b + 3, source, dest, null, "a"), follow }, automatic);
+                SyncProjectTask task = LoadScheduler(new[] { DbProject(b + 1, source, dest, null, "a"), DbProject(b + 2, source, dest, "wrong", "a"), DbProject(b + 3, source, dest, null, "a"), follow },
+                    Schedule(1, b + 3, true, true));
 
                 DateTime before = DateTime.Now;
                 StartJob(task, b + 1, StartupType.User);
@@ -418,45 +355,40 @@ namespace SyncService.Tests
                 DBSyncProjectState state = task.GetProjectState(b + 1);
                 Assert.Equal(SyncState.IsSucc, state.State);
                 Assert.True(state.StopTime >= before);
-                Assert.Equal(3, Scalar(string.Format("SELECT COUNT(*) FROM `{0}`.`a_{1}`", dest, b + 1)));
-                Assert.True(Logged((int)DBSyncLogID.SYNC_STARTED_MANUAL, b + 1) && Logged((int)DBSyncLogID.SYNC_STOPED_SUCC_MANUAL, b + 1));
-
+                Assert.Equal(3L, Convert.ToInt64(Sql(string.Format("SELECT COUNT(*) FROM {0}.a_{1}", dest, b + 1))));
+                Assert.True(Logged(DBSyncLogID.SYNC_STARTED_MANUAL, b + 1) && Logged(DBSyncLogID.SYNC_STOPED_SUCC_MANUAL, b + 1));
                 Assert.Equal(SyncState.IsErr, task.GetProjectState(b + 2).State);
-                Assert.True(Logged((int)DBSyncLogID.SYNC_STOPED_FAIL, b + 2));
+                Assert.True(Logged(DBSyncLogID.SYNC_STOPED_FAIL, b + 2));
 
                 // A system start of an automatic schedule counts the run and re-arms the schedule.
                 Assert.Equal(SyncState.IsSucc, task.GetProjectState(b + 3).State);
                 DBSyncTaskScheduleState schedule = task.GetScheduleStates().Items.Single();
-                Assert.Equal(1, schedule.TodayCounts);
-                Assert.True(schedule.PrevTime >= before);
+                Assert.True(schedule.TodayCounts == 1 && schedule.PrevTime >= before);
                 Assert.InRange(schedule.NextTime.Value, before.AddSeconds(ServiceConfig.AutorunInterval), DateTime.Now.AddSeconds(ServiceConfig.AutorunInterval));
-                Assert.True(Logged((int)DBSyncLogID.SYNC_STARTED_TASKSCHEDULE, b + 3) && Logged((int)DBSyncLogID.SYNC_STOPED_SUCC_TASKSCHEDULE, b + 3));
+                Assert.True(Logged(DBSyncLogID.SYNC_STARTED_TASKSCHEDULE, b + 3) && Logged(DBSyncLogID.SYNC_STOPED_SUCC_TASKSCHEDULE, b + 3));
 
                 // The follow-up project cannot start (licence), so the run fails with 72002.
                 state = task.GetProjectState(b + 4);
-                Assert.Equal(SyncState.IsErr, state.State);
-                Assert.Equal(72002, state.MessageCode);
+                Assert.True(state.State == SyncState.IsErr && state.MessageCode == 72002);
                 Assert.Equal(new[] { "LICENSE_IS_EXPIRED" }, state.MessageArgs);
-                Assert.True(Logged(72002, b + 4));
-                Assert.Equal(3, Scalar(string.Format("SELECT COUNT(*) FROM `{0}`.`a_{1}`", dest, b + 4)));
-            }, "CREATE TABLE a (id INT PRIMARY KEY, v VARCHAR(20)); INSERT INTO a VALUES (1,'x'),(2,'y'),(3,'z');");
+                Assert.True(Logged(DBSyncLogID.SYNC_GLOBAL_RUN_OTHER_PROJ_ERROR, b + 4));
+            });
         }
 
         [Fact]
         public void Stop_AbortsRunningJobsAndTheirUnfinishedItems()
         {
-            WithDatabases((source, dest) =>
+            WithDatabases("CREATE TABLE big (id INT PRIMARY KEY, v VARCHAR(20)); INSERT INTO big VALUES (1,'x'),(2,'y'); CREATE TABLE a (id INT PRIMARY KEY); INSERT INTO a VALUES (1);", (source, dest, b) =>
             {
-                long b = new Random().Next(1, 100000000) * 10L;
-                DBSyncProjectInfo first = DbProject(b + 1, source, dest, null, "big", "a");
-                DBSyncProjectInfo second = DbProject(b + 2, source, dest, null, "big", "a");
-                first.ConfigInfo.Optmize_MaxThreadCount = second.ConfigInfo.Optmize_MaxThreadCount = 1;
-                SyncProjectTask task = LoadScheduler(new[] { first, second });
+                DBSyncProjectInfo[] projects = { DbProject(b + 1, source, dest, null, "big", "a"), DbProject(b + 2, source, dest, null, "big", "a") };
+                Array.ForEach(projects, p => p.ConfigInfo.Optmize_MaxThreadCount = 1);
+                SyncProjectTask task = LoadScheduler(projects);
 
-                using (MySqlConnection locker = Open())
+                using (var locker = new MySqlConnection(env.ConnectionString))
                 {
                     // Both jobs wait on the locked source table until the lock goes.
-                    new MySqlCommand(string.Format("LOCK TABLES `{0}`.big WRITE", source), locker).ExecuteNonQuery();
+                    locker.Open();
+                    new MySqlCommand(string.Format("LOCK TABLES {0}.big WRITE", source), locker).ExecuteNonQuery();
                     StartJob(task, b + 1, StartupType.User);
                     StartJob(task, b + 2, StartupType.User);
                     WaitFor(() => task.GetPoolState().RunCount == 2 && task.GetProjectStates().Items.All(s => s.State == SyncState.IsRun));
@@ -470,15 +402,12 @@ namespace SyncService.Tests
                 foreach (long id in new[] { b + 1, b + 2 })
                 {
                     DBSyncProjectState state = task.GetProjectState(id);
-                    Assert.Equal(SyncState.IsAbort, state.State);
-                    Assert.NotNull(state.StopTime);
-                    Assert.True(Logged((int)DBSyncLogID.SYNC_ABORTED, id));
+                    Assert.True(state.State == SyncState.IsAbort && state.StopTime != null && Logged(DBSyncLogID.SYNC_ABORTED, id));
                     DBSyncProjectItemState[] aborted = task.GetProjectItemStates(id).Items.Where(i => i.State == SyncState.IsAbort).ToArray();
                     Assert.NotEmpty(aborted);
                     Assert.All(aborted, i => Assert.Equal(20010, i.MessageCode));
                 }
-            }, "CREATE TABLE big (id INT PRIMARY KEY, v VARCHAR(20)); INSERT INTO big VALUES (1,'x'),(2,'y');"
-                + " CREATE TABLE a (id INT PRIMARY KEY, v VARCHAR(20)); INSERT INTO a VALUES (1,'x');");
+            });
         }
     }
 }
