@@ -128,10 +128,10 @@ namespace ProjectSync
                         // no Elapsed handler, so starting the timer has no effect.
                         return true;
                     }
-                    IDatabaseConnector dataProvider = DataProviderFactory.smethod_1(string.Concat(ValueConverter.smethod_3(ConfigurationManager.AppSettings["READ_PROJECT_FROM_DB_TYPE"], "SQLServer")), null);
+                    IDatabaseConnector dataProvider = DataProviderFactory.CreateConnector(string.Concat(ValueConverter.ConvertTo(ConfigurationManager.AppSettings["READ_PROJECT_FROM_DB_TYPE"], "SQLServer")), null);
                     dataProvider.SetAutoCommit(true);
                     var connectResult = dataProvider.ConnectTo(connStr, null);
-                    if (connectResult.Code != ProcessReturnType.Succeed)
+                    if (connectResult.Code != TorlaLia.DataConnector.Entity.DBConnectResultCode.SUCC)
                     {
                         throw new Exception("无法从指定的数据库读取数据库同步项目: " + connectResult.ParseMessage());
 
@@ -334,7 +334,7 @@ namespace ProjectSync
                         {
                             try
                             {
-                                DBColumnInfoColl coll = SchemaReader.smethod_0(SelectTable(tableName).Prop_1.DataProvider).imethod_3(null, null, tableName, false, false, false);
+                                DBColumnInfoColl coll = SchemaReader.Create(SelectTable(tableName).Prop_1.DataProvider).GetColumns(null, null, tableName, false, false, false);
                                 // An empty column list is treated as a read failure and is not
                                 // cached, so the next call reads the schema again.
                                 if (coll == null || coll.Count == 0)
@@ -365,7 +365,7 @@ namespace ProjectSync
             lock (this.gclass63_1)
             {
 
-                long ret = ValueConverter.smethod_25<long>(this.SelectTable(tableName).Prop_1.DataProvider.ExecuteScalar("SELECT MAX(UID) FROM " + this.SelectTable(tableName).Prop_1.DataProvider.EscapeName(tableName)));
+                long ret = ValueConverter.ConvertTo<long>(this.SelectTable(tableName).Prop_1.DataProvider.ExecuteScalar("SELECT MAX(UID) FROM " + this.SelectTable(tableName).Prop_1.DataProvider.EscapeName(tableName)));
                 // The next UID is one past the current maximum, so 41 becomes 42. The lock
                 // serializes callers of this instance only.
                 return ret + 1;

@@ -623,7 +623,7 @@ namespace SyncEngine
                                 catch
                                 {
                                     this.sourceConnError = new TorlaLia.SyncNavigator.SyncLib.Entity.SyncConnectResult(SyncConnectResultCode.SYNCC_CONN_STRING_MATCH_FAIL,
-                                        new string[] { App.Models.ConnectResultFormatter.smethod_3(new TorlaLia.DataConnector.Entity.DBConnectResult(TorlaLia.DataConnector.Entity.DBConnectResultCode.CONNECTOR_NOT_FOUND, new string[] { "" }), null, null, null) }
+                                        new string[] { App.Models.ConnectResultFormatter.ToStringWithRes(new TorlaLia.DataConnector.Entity.DBConnectResult(TorlaLia.DataConnector.Entity.DBConnectResultCode.CONNECTOR_NOT_FOUND, new string[] { "" }), null, null, null) }
                                         );
                                     return this.sourceConnError;
                                 }
@@ -631,7 +631,7 @@ namespace SyncEngine
                                 if (string.IsNullOrEmpty(finalConnAddress))
                                 {
                                     this.sourceConnError = new TorlaLia.SyncNavigator.SyncLib.Entity.SyncConnectResult(SyncConnectResultCode.SYNCC_CONN_STRING_MATCH_FAIL,
-                                        new string[] { App.Models.ConnectResultFormatter.smethod_3(new TorlaLia.DataConnector.Entity.DBConnectResult(TorlaLia.DataConnector.Entity.DBConnectResultCode.CONNECTOR_NOT_SUPPORT), null, null, null) }
+                                        new string[] { App.Models.ConnectResultFormatter.ToStringWithRes(new TorlaLia.DataConnector.Entity.DBConnectResult(TorlaLia.DataConnector.Entity.DBConnectResultCode.CONNECTOR_NOT_SUPPORT), null, null, null) }
                                         );
                                     return this.sourceConnError;
                                 }
@@ -704,7 +704,7 @@ namespace SyncEngine
                 {
                     itemState.State = SyncState.IsErr;
                     itemState.StopTime = System.DateTime.Now;
-                    this.SetItemMessage(itemState, DBSyncProjectStateMessageCode.SOURCE_CONNECT_FAIL_ARGS, new string[] { "1", this.projectInfo.SourceAddress.ConnAddress, gGWalkSourceTableName, App.Models.ConnectResultFormatter.smethod_3(gSourceConn, null, null, null) }, true, 1f);
+                    this.SetItemMessage(itemState, DBSyncProjectStateMessageCode.SOURCE_CONNECT_FAIL_ARGS, new string[] { "1", this.projectInfo.SourceAddress.ConnAddress, gGWalkSourceTableName, App.Models.ConnectResultFormatter.ToStringWithRes(gSourceConn, null, null, null) }, true, 1f);
                     return false;
                 }
                 object gSourceError = null;
@@ -722,7 +722,7 @@ namespace SyncEngine
                 {
                     itemState.State = SyncState.IsErr;
                     itemState.StopTime = System.DateTime.Now;
-                    this.SetItemMessage(itemState, DBSyncProjectStateMessageCode.SOURCE_CONNECT_FAIL_ARGS, new string[] { "2", this.projectInfo.DestAddress.ConnAddress, gGWalkDestTableName, App.Models.ConnectResultFormatter.smethod_3(gDestConn, null, null, null) }, true, 1f);
+                    this.SetItemMessage(itemState, DBSyncProjectStateMessageCode.SOURCE_CONNECT_FAIL_ARGS, new string[] { "2", this.projectInfo.DestAddress.ConnAddress, gGWalkDestTableName, App.Models.ConnectResultFormatter.ToStringWithRes(gDestConn, null, null, null) }, true, 1f);
                     return false;
                 }
                 object gDestError = null;

@@ -100,8 +100,8 @@ namespace DataConnector.MySql
         /// </summary>
         public override bool TryGetSession(out object version)
         {
-            version = this.Connector.GetServerVersion();
-            // The unboxing cast throws if GetServerVersion returns null or a value that is not a
+            version = this.Connector.GetNativeConnection();
+            // The unboxing cast throws if GetNativeConnection returns null or a value that is not a
             // DBMySqlVersion2 or its underlying type. Only a returned version reaches the switch.
             switch (((DBMySqlVersion2)version))
             {

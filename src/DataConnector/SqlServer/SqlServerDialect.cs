@@ -744,7 +744,7 @@ namespace DataConnector.SqlServer
 			string[] array = keyColumns;
 			for (int i = 0; i < array.Length; i++)
 			{
-				command.method_1("@PS_" + num++, null);
+				command.AddParameter("@PS_" + num++, null);
 			}
 			return command;
 		}
@@ -767,7 +767,7 @@ namespace DataConnector.SqlServer
 			string[] array = keyColumns;
 			for (int i = 0; i < array.Length; i++)
 			{
-				command.method_1("@PS_" + num++, null);
+				command.AddParameter("@PS_" + num++, null);
 			}
 			return command;
 		}
