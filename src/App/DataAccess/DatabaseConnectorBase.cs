@@ -224,7 +224,7 @@ namespace App.DataAccess
             command.CommandText = commandText;
             command.CommandType = isStoredProcedure ? CommandType.StoredProcedure : CommandType.Text;
             command.CommandTimeout = CommandTimeout;
-            return new QueryCommand(command);
+            return new QueryCommand(command).Attach(this.transaction);
         }
 
         public DbDataAdapter CreateDataAdapter()
@@ -242,7 +242,8 @@ namespace App.DataAccess
         /// </summary>
         private DbCommand Ready(QueryCommand command)
         {
-            return command.Prepare(this.transaction);
+            command.Attach(this.transaction);
+            return command.Prepare();
         }
 
         private DbCommand Ready(string sql)

@@ -37,18 +37,27 @@ namespace App.DataAccess
         }
 
         /// <summary>
-        /// Makes the command ready to run: unset values become DBNull and an open transaction of
-        /// the connection is attached.
+        /// Unless the command holds a live transaction of its own, it takes the connection's
+        /// open one (or none).
         /// </summary>
-        internal DbCommand Prepare(DbTransaction activeTransaction)
+        internal QueryCommand Attach(DbTransaction openTransaction)
+        {
+            DbTransaction current = this.dbCommand.Transaction;
+            if (current == null || current.Connection == null)
+            {
+                this.dbCommand.Transaction = openTransaction != null && openTransaction.Connection != null ? openTransaction : null;
+            }
+            return this;
+        }
+
+        /// <summary>
+        /// Values still unset go out as DBNull.
+        /// </summary>
+        internal DbCommand Prepare()
         {
             foreach (DbParameter parameter in this.dbCommand.Parameters)
             {
                 if (parameter.Value == null) parameter.Value = DBNull.Value;
-            }
-            if (this.dbCommand.Transaction == null && activeTransaction != null && activeTransaction.Connection != null)
-            {
-                this.dbCommand.Transaction = activeTransaction;
             }
             return this.dbCommand;
         }
