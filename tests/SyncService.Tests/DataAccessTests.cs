@@ -58,6 +58,8 @@ namespace SyncService.Tests
                 Assert.Equal(db, c.DatabaseName);
                 // What MySqlSyncProvider.TryGetSession unboxes: MariaDB counts as MySQL 5.
                 Assert.Equal(DBMySqlVersion2.MYSQL_5X, (DBMySqlVersion2)c.GetNativeConnection());
+                c.ExecuteNonQuery("SET time_zone='+02:00'");
+                Assert.Equal(TimeSpan.FromHours(2), c.GetTimeout()); // the session's offset from UTC
                 c.IsConnected();
                 Assert.False(c.IsReadOnly);
 
