@@ -1,7 +1,8 @@
 using TorlaLia.SyncNavigator.CommLib.LogService.Entity;
 using TorlaLia.SyncNavigator.CommLib.SyncService.SyncDB.Entity;
+using System.IO;
+using System.Xml.Serialization;
 using ns34;
-using ns38;
 
 namespace ns73
 {
@@ -37,13 +38,27 @@ namespace ns73
 		}
 
 		/// <summary>
+		/// A copy through the XML form the store keeps (the connection option types are not [Serializable]).
+		/// </summary>
+		private static T XmlCopy<T>(T source)
+		{
+			XmlSerializer serializer = new XmlSerializer(typeof(T));
+			using (MemoryStream stream = new MemoryStream())
+			{
+				serializer.Serialize(stream, source);
+				stream.Position = 0;
+				return (T)serializer.Deserialize(stream);
+			}
+		}
+
+		/// <summary>
 		/// Every project, used or not.
 		/// </summary>
 		public DBSyncProjectInfoColl Select()
 		{
 			lock (lockObject)
 			{
-				return ObjectCloner.Clone<DBSyncProjectInfoColl>(DataColl);
+				return XmlCopy<DBSyncProjectInfoColl>(DataColl);
 			}
 		}
 
@@ -58,7 +73,7 @@ namespace ns73
 				{
 					if (item.Id == projectId)
 					{
-						return ObjectCloner.Clone<DBSyncProjectInfo>(item);
+						return XmlCopy<DBSyncProjectInfo>(item);
 					}
 				}
 				return null;
@@ -72,8 +87,8 @@ namespace ns73
 		{
 			lock (lockObject)
 			{
-				DBSyncProjectInfoColl newColl = ObjectCloner.Clone<DBSyncProjectInfoColl>(DataColl);
-				DBSyncProjectInfo copy = ObjectCloner.Clone<DBSyncProjectInfo>(projectInfo);
+				DBSyncProjectInfoColl newColl = XmlCopy<DBSyncProjectInfoColl>(DataColl);
+				DBSyncProjectInfo copy = XmlCopy<DBSyncProjectInfo>(projectInfo);
 				int index = newColl.Items.FindIndex(p => p.Id == projectInfo.Id);
 				if (index >= 0)
 				{
