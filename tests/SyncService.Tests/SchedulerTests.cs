@@ -29,9 +29,9 @@ using Xunit;
 namespace SyncService.Tests
 {
     /// <summary>
-    /// The scheduler, its stores and its pool are process-wide singletons: tests using them share this collection.
+    /// The scheduler and its stores are process-wide singletons: tests using them share one collection.
     /// </summary>
-    [Collection("SyncProjectTask")]
+    [Collection("AppSettings")]
     public class SchedulerTests
     {
         private static DBSyncProjectInfo Project(long id, string name, bool used, params string[] tables)
