@@ -219,9 +219,9 @@ namespace SyncEngine
                     {
                         // Only items that had not started or were still running are changed.
                         // Finished items keep their own success or error state.
-                        if (subitem.State == SyncState.Null || subitem.State == SyncState.IsRun)
+                        if (subitem.State == SyncState.IsWait || subitem.State == SyncState.IsRun)
                         {
-                            subitem.State = gIsBreakByUser ? SyncState.IsAborted : SyncState.IsErr;
+                            subitem.State = gIsBreakByUser ? SyncState.IsAbort : SyncState.IsErr;
                             subitem.StopTime = errorTime;
                             if (gIsBreakByUser)
                             {
@@ -375,7 +375,7 @@ namespace SyncEngine
                     gList.Add(gSourceDB);
                     try
                     {
-                        if (this.ConnectSession(gSourceDB, true).Code != SyncConnectResultCode.SYNCC_OK)
+                        if (this.ConnectSession(gSourceDB, true).Code != SyncConnectResultCode.SUCC)
                         {
                             throw new System.Exception("Can not connect to database");
                         }
@@ -394,7 +394,7 @@ namespace SyncEngine
                     gList.Add(gDestDB);
                     try
                     {
-                        if (this.ConnectSession(gDestDB, false).Code != SyncConnectResultCode.SYNCC_OK)
+                        if (this.ConnectSession(gDestDB, false).Code != SyncConnectResultCode.SUCC)
                         {
                             throw new System.Exception("Can not connect to database");
                         }
@@ -461,7 +461,7 @@ namespace SyncEngine
                     gList.Add(gSourceDB);
                     try
                     {
-                        if (this.ConnectSession(gSourceDB, true).Code != SyncConnectResultCode.SYNCC_OK)
+                        if (this.ConnectSession(gSourceDB, true).Code != SyncConnectResultCode.SUCC)
                         {
                             throw new System.Exception("Can not connect to database");
                         }
@@ -480,7 +480,7 @@ namespace SyncEngine
                     gList.Add(gDestDB);
                     try
                     {
-                        if (this.ConnectSession(gDestDB, false).Code != SyncConnectResultCode.SYNCC_OK)
+                        if (this.ConnectSession(gDestDB, false).Code != SyncConnectResultCode.SUCC)
                         {
                             throw new System.Exception("Can not connect to database");
                         }
@@ -522,7 +522,7 @@ namespace SyncEngine
             {
                 try
                 {
-                    App.DataAccess.IDatabaseConnector gConnector = pair.Key.GInterface6_0;
+                    App.DataAccess.IDatabaseConnector gConnector = pair.Key.Connector;
                     DbTransaction gtran = null;
                     // With Scenario_NoTransForOT no transaction is opened, so each statement takes
                     // effect when it executes and the rollback below cannot undo it.
@@ -542,7 +542,7 @@ namespace SyncEngine
                 {
                     try
                     {
-                        tmpItem.Key.GInterface6_0.ExecuteCommandNonQuery(tmpItem.Value);
+                        tmpItem.Key.Connector.ExecuteCommandNonQuery(tmpItem.Value);
                     }
                     catch (System.Exception ex)
                     {
@@ -623,7 +623,7 @@ namespace SyncEngine
                                 catch
                                 {
                                     this.sourceConnError = new TorlaLia.SyncNavigator.SyncLib.Entity.SyncConnectResult(SyncConnectResultCode.SYNCC_CONN_STRING_MATCH_FAIL,
-                                        new string[] { App.Models.ConnectResultFormatter.smethod_3(new TorlaLia.DataConnector.Entity.DBConnectResult(TorlaLia.DataConnector.Entity.DBConnectResultCode.CONNECTOR_NOT_FOUND, new string[] { "" }), null, null, null) }
+                                        new string[] { App.Models.ConnectResultFormatter.ToStringWithRes(new TorlaLia.DataConnector.Entity.DBConnectResult(TorlaLia.DataConnector.Entity.DBConnectResultCode.CONNECTOR_NOT_FOUND, new string[] { "" }), null, null, null) }
                                         );
                                     return this.sourceConnError;
                                 }
@@ -631,7 +631,7 @@ namespace SyncEngine
                                 if (string.IsNullOrEmpty(finalConnAddress))
                                 {
                                     this.sourceConnError = new TorlaLia.SyncNavigator.SyncLib.Entity.SyncConnectResult(SyncConnectResultCode.SYNCC_CONN_STRING_MATCH_FAIL,
-                                        new string[] { App.Models.ConnectResultFormatter.smethod_3(new TorlaLia.DataConnector.Entity.DBConnectResult(TorlaLia.DataConnector.Entity.DBConnectResultCode.CONNECTOR_NOT_SUPPORT), null, null, null) }
+                                        new string[] { App.Models.ConnectResultFormatter.ToStringWithRes(new TorlaLia.DataConnector.Entity.DBConnectResult(TorlaLia.DataConnector.Entity.DBConnectResultCode.CONNECTOR_NOT_SUPPORT), null, null, null) }
                                         );
                                     return this.sourceConnError;
                                 }
@@ -639,7 +639,7 @@ namespace SyncEngine
                                 
                                 if (gRetFinalError == null) gRetFinalError = curRet;
                                 if (strFinalWaitConn == null) strFinalWaitConn = finalConnAddress;
-                                if (curRet.Code != SyncConnectResultCode.SYNCC_OK)
+                                if (curRet.Code != SyncConnectResultCode.SUCC)
                                 {
                                     this.cancelSource.Token.ThrowIfCancellationRequested();
                                     continue;
@@ -700,11 +700,11 @@ namespace SyncEngine
                 
                 this.SetItemMessage(itemState, DBSyncProjectStateMessageCode.SYNC_INIT_CONNECTING, null, false, null, false);
                 TorlaLia.SyncNavigator.SyncLib.Entity.SyncConnectResult gSourceConn = this.ConnectSession(sourceSession, true);
-                if (gSourceConn.Code != SyncConnectResultCode.SYNCC_OK)
+                if (gSourceConn.Code != SyncConnectResultCode.SUCC)
                 {
                     itemState.State = SyncState.IsErr;
                     itemState.StopTime = System.DateTime.Now;
-                    this.SetItemMessage(itemState, DBSyncProjectStateMessageCode.SOURCE_CONNECT_FAIL_ARGS, new string[] { "1", this.projectInfo.SourceAddress.ConnAddress, gGWalkSourceTableName, App.Models.ConnectResultFormatter.smethod_3(gSourceConn, null, null, null) }, true, 1f);
+                    this.SetItemMessage(itemState, DBSyncProjectStateMessageCode.SOURCE_CONNECT_FAIL_ARGS, new string[] { "1", this.projectInfo.SourceAddress.ConnAddress, gGWalkSourceTableName, App.Models.ConnectResultFormatter.ToStringWithRes(gSourceConn, null, null, null) }, true, 1f);
                     return false;
                 }
                 object gSourceError = null;
@@ -718,11 +718,11 @@ namespace SyncEngine
                 
                 this.cancelSource.Token.ThrowIfCancellationRequested();
                 TorlaLia.SyncNavigator.SyncLib.Entity.SyncConnectResult gDestConn = this.ConnectSession(destSession, false);
-                if (gDestConn.Code != SyncConnectResultCode.SYNCC_OK)
+                if (gDestConn.Code != SyncConnectResultCode.SUCC)
                 {
                     itemState.State = SyncState.IsErr;
                     itemState.StopTime = System.DateTime.Now;
-                    this.SetItemMessage(itemState, DBSyncProjectStateMessageCode.SOURCE_CONNECT_FAIL_ARGS, new string[] { "2", this.projectInfo.DestAddress.ConnAddress, gGWalkDestTableName, App.Models.ConnectResultFormatter.smethod_3(gDestConn, null, null, null) }, true, 1f);
+                    this.SetItemMessage(itemState, DBSyncProjectStateMessageCode.SOURCE_CONNECT_FAIL_ARGS, new string[] { "2", this.projectInfo.DestAddress.ConnAddress, gGWalkDestTableName, App.Models.ConnectResultFormatter.ToStringWithRes(gDestConn, null, null, null) }, true, 1f);
                     return false;
                 }
                 object gDestError = null;
@@ -866,8 +866,8 @@ namespace SyncEngine
             sourceTable.Start();
             destTable.Start();
 
-            App.SchemaSync.IExceptionFilter gSource_DB_RF = ns27.SchemaReader.smethod_1(sourceTable.GInterface6_0);
-            App.SchemaSync.IExceptionFilter gTarget_DB_RF = ns27.SchemaReader.smethod_1(destTable.GInterface6_0);
+            App.SchemaSync.IExceptionFilter gSource_DB_RF = ns27.SchemaReader.smethod_1(sourceTable.Connector);
+            App.SchemaSync.IExceptionFilter gTarget_DB_RF = ns27.SchemaReader.smethod_1(destTable.Connector);
             
             this.SetItemMessage(itemState, DBSyncProjectStateMessageCode.SOURCE_START_IN_PROC_ARGS, new string[] { sourceTable.Label }, false, 0f, false);
             // Source SetFlags errors are ignored. An unusable source then shows up as an empty
@@ -955,7 +955,7 @@ namespace SyncEngine
                 // Merge mode needs key columns. If none exist and Optimize_AllowAutoGenPK is set,
                 // a key column named AutoPkFieldName is added and the keys are read again. With
                 // still no keys, the item fails.
-                bool gbAutoGene4ThisEta = (sourceTable.GEnum1_0 == App.Modes.SyncMode.Merge);
+                bool gbAutoGene4ThisEta = (sourceTable.SourceMode == App.Modes.SyncMode.Merge);
                 if (gbAutoGene4ThisEta)
                 {
                     if ((gPanColNames == null || gPanColNames.Length == 0) && this.configInfo.Optimize_AllowAutoGenPK)
@@ -1327,7 +1327,7 @@ namespace SyncEngine
             App.Codes.ResultKind[] gTransMetic = null;
             App.Codes.CharsetMap gWords_cp = null;
             App.Codes.CharsetPair gWords_cp1 = null;
-            if (sourceTable.GEnum1_0 == App.Modes.SyncMode.Merge)
+            if (sourceTable.SourceMode == App.Modes.SyncMode.Merge)
             {
                 System.Threading.Thread.Sleep(1600);
             }
@@ -1456,8 +1456,8 @@ namespace SyncEngine
             // Range combining is used only when combineSendData is on and lOp_Merge exceeds 4.
             // Blob tables with a blob buffer of 1..4 therefore never combine.
             bool bCombine = this.combineSendData && lOp_Merge > 4;
-            string gFillCharsetName = mergeMode ? sourceTable.GInterface6_0.JoinValues(keyColumns) : null;
-            string gFillCharsetName2 = mergeMode ? destTable.GInterface6_0.JoinValues(keyColumns) : null;
+            string gFillCharsetName = mergeMode ? sourceTable.Connector.JoinValues(keyColumns) : null;
+            string gFillCharsetName2 = mergeMode ? destTable.Connector.JoinValues(keyColumns) : null;
             
             string gSelectSql = selectSql;
             // For SQL Server to MySQL, every occurrence of the escaped key column name in the
@@ -1465,7 +1465,7 @@ namespace SyncEngine
             // column keeps its name while its values are read as BIGINT.
             if (sourceTable.TargetVersion == TorlaLia.DataConnector.DBVersion.SQLServer && destTable.TargetVersion == TorlaLia.DataConnector.DBVersion.MySql)
             {
-                string keyPanColNameHelp = sourceTable.GInterface6_0.EscapeName(sourceTable.SourceName);
+                string keyPanColNameHelp = sourceTable.Connector.EscapeName(sourceTable.SourceName);
                 gSelectSql = gSelectSql.Replace(keyPanColNameHelp, string.Format("CONVERT(BIGINT,{0}) AS {0}", keyPanColNameHelp));
             }
             App.DataAccess.QueryCommand gSourceKeyCmd = mergeMode ? sourceTable.GetTableValues(gSelectSql, keyColumns) as App.DataAccess.QueryCommand : null;
@@ -1499,9 +1499,9 @@ namespace SyncEngine
                 direct_1_2 = false;
             }
             bool bCheckCommValProperty_Rollback = this.configInfo.Check_CommValCheck;
-            bool bIncSpeedPrepare = (this.configInfo.Optimize_AllowFastDataCompare && (sourceTable.GEnum1_0 == App.Modes.SyncMode.Incremental && destTable.GEnum1_0 == App.Modes.SyncMode.Incremental));
+            bool bIncSpeedPrepare = (this.configInfo.Optimize_AllowFastDataCompare && (sourceTable.SourceMode == App.Modes.SyncMode.Incremental && destTable.SourceMode == App.Modes.SyncMode.Incremental));
             
-            using (App.SyncOptions.RowCursor gTransGroup = new App.SyncOptions.RowCursor(destTable.GInterface6_0))
+            using (App.SyncOptions.RowCursor gTransGroup = new App.SyncOptions.RowCursor(destTable.Connector))
             {
                 while (true)
                 {
@@ -1698,7 +1698,7 @@ namespace SyncEngine
                                                 // errors are ignored so the range message is what
                                                 // gets reported.
                                                 if (tran != null) { try { tran.Rollback(); } catch { } tran = null; }
-                                                this.SetItemMessage(itemState, DBSyncProjectStateMessageCode.SYNC_QUERY_RANGE_FAIL_ARGS, new string[] { destTable.Label, currentRang.long_0 + "", currentRang.long_1 + "" }, true);
+                                                this.SetItemMessage(itemState, DBSyncProjectStateMessageCode.SYNC_QUERY_RANGE_FAIL_ARGS, new string[] { destTable.Label, currentRang.FIRST_TIME + "", currentRang.LAST_TIME + "" }, true);
                                                 return false;
                                             }
                                         }
@@ -1721,11 +1721,11 @@ namespace SyncEngine
                                         App.SyncOptions.FilterSet.RangeFilter currentRang = gRange[idx];
                                         if (ownerBegin == null)
                                         {
-                                            ownerBegin = currentRang.long_0;
+                                            ownerBegin = currentRang.FIRST_TIME;
                                         }
-                                        if (currentRang.string_0 == null)
+                                        if (currentRang.MUSID_COER == null)
                                         {
-                                            ownerEnd = currentRang.long_1;
+                                            ownerEnd = currentRang.LAST_TIME;
                                         }
                                         else
                                         {
@@ -1761,7 +1761,7 @@ namespace SyncEngine
                                         // into a range read failure.
                                         if (srcTable_loop == null)
                                         {
-                                            this.SetItemMessage(itemState, DBSyncProjectStateMessageCode.SOURCE_RANGE_READ_FAIL_ARGS, new string[] { sourceTable.Label, currentRang.long_0 + "", currentRang.long_1 + "" }, true);
+                                            this.SetItemMessage(itemState, DBSyncProjectStateMessageCode.SOURCE_RANGE_READ_FAIL_ARGS, new string[] { sourceTable.Label, currentRang.FIRST_TIME + "", currentRang.LAST_TIME + "" }, true);
                                             return false;
                                         }
                                         dtOpt_srcname.method_0(srcTable_loop);
@@ -1779,10 +1779,10 @@ namespace SyncEngine
                                                 {
                                                     foreach (CommDicItem<string> ccParamCur in columnRenames)
                                                     {
-                                                        DataColumn dcByvar = srcTable_loop.Columns[ccParamCur.String_0];
+                                                        DataColumn dcByvar = srcTable_loop.Columns[ccParamCur.Key];
                                                         if (dcByvar != null)
                                                         {
-                                                            dcByvar.ColumnName = ccParamCur.Prop_0;
+                                                            dcByvar.ColumnName = ccParamCur.Value;
                                                         }
                                                     }
                                                 }
@@ -2001,9 +2001,9 @@ namespace SyncEngine
                                             // Traffic is reported only when a ReportTraffic
                                             // handler is set. It counts only the rows written
                                             // without errors.
-                                            if (App.Models.ProgressHub<MailCallbacks.MailHandlers>.Prop_0.ReportTraffic != null)
+                                            if (App.Models.ProgressHub<MailCallbacks.MailHandlers>.Instance.ReportTraffic != null)
                                             {
-                                                App.Models.ProgressHub<MailCallbacks.MailHandlers>.Prop_0.ReportTraffic(numAfterMerge);
+                                                App.Models.ProgressHub<MailCallbacks.MailHandlers>.Instance.ReportTraffic(numAfterMerge);
                                             }
                                             itemState.AddCount = addRows;
                                             itemState.FailCount = failRows;
@@ -2058,7 +2058,7 @@ namespace SyncEngine
                                                 // filter only when the target connector reports
                                                 // IsReadOnly. Otherwise they are reported as a
                                                 // target timeout.
-                                                if (!destTable.GInterface6_0.IsReadOnly)
+                                                if (!destTable.Connector.IsReadOnly)
                                                 {
                                                     this.SetItemMessage(itemState, DBSyncProjectStateMessageCode.SOURCE_TIMEOUT_ARGS, new string[] { "2" }, true);
                                                     return false;
@@ -2165,7 +2165,7 @@ namespace SyncEngine
                 adapter.Update(table);
                 if (this.maxConnRetry > 1)
                 {
-                    if (!destTable.GInterface6_0.IsReadOnly)
+                    if (!destTable.Connector.IsReadOnly)
                     {
                         throw new App.DataAccess.DbSyncException();
                     }
@@ -2230,7 +2230,7 @@ namespace SyncEngine
             }
             if (needLog && this.writeSyncLog)
             {
-                ns69.LogFormatter<LogMessageMapping.LogEntryType>.smethod_7(LogMessageMapping.LogEntryFactory2.smethod_2((isError ? LogType.LOG_TASK_ERROR : LogType.LOG_TASK_INFO), DBSyncLogID.SYNC_PROJECT_CHANGED, this.sourceId, new string[] { ns69.LogFormatter<LogMessageMapping.LogEntryType>.smethod_3(messageCode) }, args));
+                ns69.LogFormatter<LogMessageMapping.LogEntryType>.smethod_7(LogMessageMapping.LogEntryFactory2.smethod_2((isError ? LogType.Error : LogType.Info), DBSyncLogID.SYNC_GLOBAL_STATE_MESSAGE, this.sourceId, new string[] { ns69.LogFormatter<LogMessageMapping.LogEntryType>.smethod_3(messageCode) }, args));
             }
         }
         private void SetItemMessage(DBSyncProjectItemState itemState, DBSyncProjectStateMessageCode messageCode, string[] args, bool isError, float? progress = null, bool needLog = true)
@@ -2244,7 +2244,7 @@ namespace SyncEngine
 
             if (needLog && this.writeSyncLog)
             {
-                ns69.LogFormatter<LogMessageMapping.LogEntryType>.smethod_7(LogMessageMapping.LogEntryFactory2.smethod_2((isError ? LogType.LOG_TASK_ERROR : LogType.LOG_TASK_INFO), DBSyncLogID.SYNC_PROJECT_CHANGED, this.sourceId, new string[] { ns69.LogFormatter<LogMessageMapping.LogEntryType>.smethod_3(messageCode) }, args));
+                ns69.LogFormatter<LogMessageMapping.LogEntryType>.smethod_7(LogMessageMapping.LogEntryFactory2.smethod_2((isError ? LogType.Error : LogType.Info), DBSyncLogID.SYNC_GLOBAL_STATE_MESSAGE, this.sourceId, new string[] { ns69.LogFormatter<LogMessageMapping.LogEntryType>.smethod_3(messageCode) }, args));
             }
         }
         /// <summary>
@@ -2276,7 +2276,7 @@ namespace SyncEngine
                     if (needSend)
                     {
                         this.SetProjectMessage(DBSyncProjectStateMessageCode.SYNC_GLOBAL_SEND_NOTIFY_ING, null, false, null, false);
-                        ns55.NotifierInvoker.smethod_0(curNotify, new object[] { this.projectState, isSucc }, ProjectSyncHelpers.smethod_4, App.Models.ProgressHub<MailCallbacks.MailHandlers>.Prop_0.FindSenderByLogin);
+                        ns55.NotifierInvoker.smethod_0(curNotify, new object[] { this.projectState, isSucc }, ProjectSyncHelpers.smethod_4, App.Models.ProgressHub<MailCallbacks.MailHandlers>.Instance.FindSenderByLogin);
                     }
                 }
                 catch (System.Exception ex)

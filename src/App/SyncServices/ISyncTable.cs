@@ -4,6 +4,7 @@ using TorlaLia.SyncNavigator.SyncLib.Entity;
 using ns49;
 using TorlaLia.DataConnector;
 using TorlaLia.DataConnector.DBSchema.Entity;
+using App.SyncOptions;
 using App.Modes;
 using ns48;
 

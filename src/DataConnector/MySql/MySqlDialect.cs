@@ -32,7 +32,7 @@ namespace DataConnector.MySql
         /// Range bounds are Unix seconds, turned into SQL with FROM_UNIXTIME where the column is a
         /// date type.
         /// </summary>
-        public override bool IsUnixTimeBased
+        public override bool IsEnabled
         {
             get
             {
@@ -100,7 +100,7 @@ namespace DataConnector.MySql
         /// Each mode accepts only the types it uses for the destination mask: bigint for
         /// Incremental, timestamp or datetime for Merge. Any other mode throws.
         /// </summary>
-        protected override bool IsSourceTimeColumn(DBColumnInfo info)
+        protected override bool IsMaskColumn(DBColumnInfo info)
         {
             switch (_eSystemVersion)
             {
@@ -131,7 +131,7 @@ namespace DataConnector.MySql
         }
 
         /// <summary>
-        /// Must stay in step with IsSourceTimeColumn and FormatUnixTimeValue, or range bounds will
+        /// Must stay in step with IsMaskColumn and FormatIntegerValue, or range bounds will
         /// be compared against the wrong column type.
         /// </summary>
         protected override string DEFAULT_DEST_MASK_FIELD_TYPE
@@ -216,7 +216,7 @@ namespace DataConnector.MySql
             throw new NotImplementedException();
         }
 
-        public override string GetFromUnixTimeExpression(long input)
+        public override string FormatTimestampFromInt64(long input)
         {
             return "FROM_UNIXTIME(" + input + ")";
         }
@@ -225,7 +225,7 @@ namespace DataConnector.MySql
         /// The bound must match the mask column type. For 1700000000, Incremental (bigint column)
         /// gets "1700000000" and Merge (datetime column) gets "FROM_UNIXTIME(1700000000)".
         /// </summary>
-        public override string FormatUnixTimeValue(long input)
+        public override string FormatIntegerValue(long input)
         {
             switch (_eSystemVersion)
             {
@@ -238,7 +238,7 @@ namespace DataConnector.MySql
             }
         }
 
-        protected override string GetOptionalClause(bool ForCheck)
+        protected override string IdentityInsertStatement(bool ForCheck)
         {
             return null;
         }
@@ -247,7 +247,7 @@ namespace DataConnector.MySql
         /// counts as 2000 and every other type counts as 10. For varchar(50), int and an unsized
         /// varchar that gives 50 + 10 + 2000 = 2060. No columns gives 0.
         /// </summary>
-        public override float GetEstimatedRowSize()
+        public override float EstimateRowSize()
         {
             float LENGTH = 0;
             if (TableColumns != null && TableColumns.Count > 0)
@@ -400,7 +400,6 @@ namespace DataConnector.MySql
             }
 
             QueryCommand Cmds = _connector.CreateCommand(CMDTEXT, false);
-            Cmds.AddParameter("mycnt", 1);
             return Cmds;
         }
 
@@ -426,7 +425,7 @@ namespace DataConnector.MySql
             tableStruct.Append(")");
             return tableStruct.ToString();
         }
-        protected override string GetForceIndexHint(List<string> indexNames, params string[] ColumnToJoin)
+        protected override string BuildTableHints(List<string> indexNames, params string[] ColumnToJoin)
         {
             // Returns an empty string rather than null so callers can splice the result into a
             // statement unconditionally.
@@ -555,7 +554,7 @@ namespace DataConnector.MySql
         /// <summary>
         /// 假定表中存在条件字段MUSID，且其值应在指定的条件范围内，否则放弃删除
         /// </summary>
-        protected override string GetDeleteByKeysSql(FilterSet.RangeFilter ccr)
+        protected override string GetDeleteRangeInSql(FilterSet.RangeFilter ccr)
         {
             // The mask column is tested against both the range and the IN list. MUSID_COER is
             // inserted as-is, so it must already be a formatted, non-empty comma-separated list;

@@ -17,7 +17,7 @@ namespace DataConnector.SqlServer
 	{
 		private static readonly Type byteArrayType;
 
-		public override bool SupportsFastSet
+		public override bool IsEnabled
 		{
 			get
 			{
@@ -53,7 +53,7 @@ namespace DataConnector.SqlServer
 			return "SET NOCOUNT ON;";
 		}
 
-		protected override bool IsRowVersionColumn(DBColumnInfo column, bool timestampOnly)
+		protected override bool IsTimestampColumn(DBColumnInfo column, bool timestampOnly)
 		{
 			if (timestampOnly)
 			{
@@ -82,14 +82,14 @@ namespace DataConnector.SqlServer
 			return false;
 		}
 
-		protected override string FormatTimeSpan(TimeSpan value)
+		protected override string GetTimeZoneSetCommand(TimeSpan value)
 		{
 			return null;
 		}
 
 		protected override bool IsMaskColumn(DBColumnInfo column)
 		{
-			SyncMode mode = GEnum1_1;
+			SyncMode mode = TargetMode;
 			switch (mode)
 			{
 				// The mask types accepted here must agree with DEFAULT_DEST_MASK_FIELD_TYPE and
@@ -131,7 +131,7 @@ namespace DataConnector.SqlServer
 		{
 			get
 			{
-				switch (GEnum1_1)
+				switch (TargetMode)
 				{
 				case SyncMode.Incremental:
 					return "binary";
@@ -147,7 +147,7 @@ namespace DataConnector.SqlServer
 		{
 			get
 			{
-				switch (GEnum1_1)
+				switch (TargetMode)
 				{
 				case SyncMode.Incremental:
 					return 8L;
@@ -163,7 +163,7 @@ namespace DataConnector.SqlServer
 		{
 			get
 			{
-				switch (GEnum1_1)
+				switch (TargetMode)
 				{
 				case SyncMode.Incremental:
 				case SyncMode.Merge:
@@ -178,7 +178,7 @@ namespace DataConnector.SqlServer
 		{
 			get
 			{
-				switch (GEnum1_1)
+				switch (TargetMode)
 				{
 				case SyncMode.Incremental:
 				case SyncMode.Merge:
@@ -189,7 +189,7 @@ namespace DataConnector.SqlServer
 			}
 		}
 
-		public override Type ByteArrayType
+		public override Type ValueType
 		{
 			get
 			{
@@ -197,7 +197,7 @@ namespace DataConnector.SqlServer
 			}
 		}
 
-		public override SyncMode GEnum1_0
+		public override SyncMode DefaultSyncMode
 		{
 			get
 			{
@@ -207,7 +207,7 @@ namespace DataConnector.SqlServer
 
 		protected override string Cmd_FormatDateTimeValue(long input)
 		{
-			DBVersion subVer = Interface1_0.DBVersion_0;
+			DBVersion subVer = PeerTable.SourceVersion;
 			// Only a MySql DBVersion is handled and any other value throws. As a result, every
 			// Merge-mode query that formats dates throws too.
 			if (subVer != DBVersion.MySql)
@@ -215,12 +215,12 @@ namespace DataConnector.SqlServer
 				throw new NotImplementedException();
 			}
 			DateTime t = DateTimeConverter.smethod_11(input, dateTime_0);
-			return GInterface6_0.FormatDate(t);
+			return Connector.FormatDate(t);
 		}
 
 		protected override long Cmd_FormatDateTimeToInt64(DateTime input)
 		{
-			DBVersion subVer = Interface1_0.DBVersion_0;
+			DBVersion subVer = PeerTable.SourceVersion;
 			if (subVer != DBVersion.MySql)
 			{
 				throw new NotImplementedException();
@@ -238,7 +238,7 @@ namespace DataConnector.SqlServer
 
 		public override string FormatIntegerValue(long value)
 		{
-			switch (GEnum1_1)
+			switch (TargetMode)
 			{
 			case SyncMode.Incremental:
 				return string.Concat("CONVERT(BIGINT,", value, ")");
@@ -253,16 +253,16 @@ namespace DataConnector.SqlServer
 		{
 			// SQL Server allows IDENTITY_INSERT ON for only one table per session, so it must be
 			// switched OFF before it is enabled elsewhere.
-			return "SET IDENTITY_INSERT " + this.String_4 + (enable ? " ON " : " OFF ") + ";";
+			return "SET IDENTITY_INSERT " + this.mstr_TableFullName + (enable ? " ON " : " OFF ") + ";";
 		}
 
 		public override float EstimateRowSize()
 		{
 			float num = 0f;
 			// A null or empty column collection gives 0.
-			if (this.DBColumnInfoColl_0 != null && this.DBColumnInfoColl_0.Count > 0)
+			if (this.TableColumns != null && this.TableColumns.Count > 0)
 			{
-				foreach (DBColumnInfo current in this.DBColumnInfoColl_0)
+				foreach (DBColumnInfo current in this.TableColumns)
 				{
 					string columnType;
 					if ((columnType = current.ColumnType) != null)
@@ -284,12 +284,12 @@ namespace DataConnector.SqlServer
 		}
 
 		/// <summary>Есть ли запись типа IMAGE в данных таблицы</summary>
-		public override bool HasImageColumn()
+		public override bool HasLargeColumns()
 		{
 			// A null or empty column collection gives false.
-			if (this.DBColumnInfoColl_0 != null && this.DBColumnInfoColl_0.Count > 0)
+			if (this.TableColumns != null && this.TableColumns.Count > 0)
 			{
-				foreach (DBColumnInfo current in this.DBColumnInfoColl_0)
+				foreach (DBColumnInfo current in this.TableColumns)
 				{
 					string columnType;
 					if ((columnType = current.ColumnType) != null && columnType == "image")
@@ -301,7 +301,7 @@ namespace DataConnector.SqlServer
 			return false;
 		}
 
-		public override object BoxUnsigned(uint value)
+		public override object BoxUInt32(uint value)
 		{
 			return UnsignedValueHelper.smethod_0(value);
 		}
@@ -342,18 +342,18 @@ namespace DataConnector.SqlServer
 			}
 		}
 
-		protected override string BuildEmptyQuery()
+		protected override string GetEmptySelectSql()
 		{
-			// TOP 0 returns the column layout without rows. WHERE is always emitted, so String_8
+			// TOP 0 returns the column layout without rows. WHERE is always emitted, so mstr_ColumnFullName
 			// must hold a condition here.
-			return string.Format("select top 0 * from {0} where {1}", this.String_4, this.String_8);
+			return string.Format("select top 0 * from {0} where {1}", this.mstr_TableFullName, this.mstr_ColumnFullName);
 		}
 
-		protected override string BuildAddIdentityColumn(string columnName, out DBColumnInfo column)
+		protected override string GetAddPrimaryKeyColumnSql(string columnName, out DBColumnInfo column)
 		{
-			// SQL Server allows one primary key per table, so this fails if String_4 already has
+			// SQL Server allows one primary key per table, so this fails if mstr_TableFullName already has
 			// one. The out column describes the added identity column.
-			string statement = string.Format("ALTER TABLE {0} ADD {1} INT NOT NULL IDENTITY (1, 1)  PRIMARY KEY;", this.String_4, this.ginterface6_0.EscapeName(columnName));
+			string statement = string.Format("ALTER TABLE {0} ADD {1} INT NOT NULL IDENTITY (1, 1)  PRIMARY KEY;", this.mstr_TableFullName, this._connector.EscapeName(columnName));
 			column = new DBColumnInfo();
 			column.ColumnName = columnName;
 			column.ColumnType = "int";
@@ -376,7 +376,7 @@ namespace DataConnector.SqlServer
 					{
 						primaryKeys.Append(",");
 					}
-					primaryKeys.Append(this.ginterface6_0.EscapeName(column.ColumnName));
+					primaryKeys.Append(this._connector.EscapeName(column.ColumnName));
 				}
 				// Key columns get false unless columns are being added, and keyFlag forces false
 				// for every column.
@@ -387,39 +387,39 @@ namespace DataConnector.SqlServer
 		protected override QueryCommand BuildCreateIndex(string columnName, string indexName, bool unique, bool clustered, bool ascending)
 		{
 			// Example: unique, clustered and ascending give CREATE UNIQUE CLUSTERED INDEX ix ON
-			// String_4 (col ASC), with escaped names.
+			// mstr_TableFullName (col ASC), with escaped names.
 			string statement = string.Format("CREATE {3} {4} INDEX {1} ON {0} ({2} {5}) ", new object[]
 			{
-				this.String_4,
-				this.ginterface6_0.EscapeName(indexName),
-				this.ginterface6_0.EscapeName(columnName),
+				this.mstr_TableFullName,
+				this._connector.EscapeName(indexName),
+				this._connector.EscapeName(columnName),
 				unique ? "UNIQUE" : "",
 				clustered ? "CLUSTERED" : "NONCLUSTERED",
 				ascending ? "ASC" : "DESC"
 			});
-			return this.ginterface6_0.CreateCommand(statement, false);
+			return this._connector.CreateCommand(statement, false);
 		}
 
-		protected override string BuildAddColumns(DBColumnInfoColl columns, bool addingColumns)
+		protected override string GetAddColumnsSql(DBColumnInfoColl columns, bool addingColumns)
 		{
 			StringBuilder stringBuilder = new StringBuilder();
-			stringBuilder.AppendLine(string.Format("ALTER TABLE {0} ADD ", this.String_4));
+			stringBuilder.AppendLine(string.Format("ALTER TABLE {0} ADD ", this.mstr_TableFullName));
 			// The primary key builder is discarded, because ALTER TABLE ADD declares no constraint
 			// here.
 			this.AppendColumnDefinitions(columns, stringBuilder, new StringBuilder(), false, addingColumns);
 			return stringBuilder.ToString();
 		}
 
-		protected override QueryCommand BuildAddColumn(DBColumnInfo column, bool nullableFlag)
+		protected override QueryCommand AddColumnCommand(DBColumnInfo column, bool nullableFlag)
 		{
-			string statement = string.Format("ALTER TABLE {0} ADD {1}", this.String_4, ColumnDefinitionBuilder.smethod_0(column, !nullableFlag));
-			return this.ginterface6_0.CreateCommand(statement, false);
+			string statement = string.Format("ALTER TABLE {0} ADD {1}", this.mstr_TableFullName, ColumnDefinitionBuilder.smethod_0(column, !nullableFlag));
+			return this._connector.CreateCommand(statement, false);
 		}
 
-		protected override string BuildCreateTable(DBColumnInfoColl columns, string tableName, bool keyFlag)
+		protected override string GetCreateTableSql(DBColumnInfoColl columns, string tableName, bool keyFlag)
 		{
 			StringBuilder stringBuilder = new StringBuilder();
-			stringBuilder.AppendLine("CREATE TABLE " + this.String_4 + " (");
+			stringBuilder.AppendLine("CREATE TABLE " + this.mstr_TableFullName + " (");
 			StringBuilder definitions = new StringBuilder();
 			StringBuilder primaryKeys = new StringBuilder();
 			this.AppendColumnDefinitions(columns, definitions, primaryKeys, keyFlag, false);
@@ -427,7 +427,7 @@ namespace DataConnector.SqlServer
 			{
 				// Key columns go into one clustered constraint, in their column order. The comma
 				// is needed because the last definition has none.
-				string constraint = string.Format("CONSTRAINT {0} PRIMARY KEY  CLUSTERED ({1})", this.ginterface6_0.EscapeName("PK_" + StringHelper.smethod_4(null, false)), primaryKeys.ToString());
+				string constraint = string.Format("CONSTRAINT {0} PRIMARY KEY  CLUSTERED ({1})", this._connector.EscapeName("PK_" + StringHelper.smethod_4(null, false)), primaryKeys.ToString());
 				definitions.Append(",");
 				definitions.AppendLine(constraint);
 			}
@@ -444,7 +444,7 @@ namespace DataConnector.SqlServer
 				return "";
 			}
 			string hintText = StringHelper.smethod_16(hints, ",", null, null, true);
-			string text = this.ginterface6_0.JoinNames(indexNames);
+			string text = this._connector.JoinNames(indexNames);
 			if (!string.IsNullOrEmpty(text))
 			{
 				text = "INDEX(" + text + ")";
@@ -456,10 +456,10 @@ namespace DataConnector.SqlServer
 			}, ",", null, null, true) + ")";
 		}
 
-		protected override string BuildMinMaxCountQuery(long minValue, long maxValue)
+		protected override string GetMinMaxCountSql(long minValue, long maxValue)
 		{
 			string query = null;
-			SyncMode mode = GEnum1_1;
+			SyncMode mode = TargetMode;
 			object lowValue;
 			object highValue;
 			switch (mode)
@@ -481,30 +481,30 @@ namespace DataConnector.SqlServer
 			}
 			query = string.Format(query, new object[]
 			{
-				this.String_4,
-				this.String_0,
-				this.method_4(true),
+				this.mstr_TableFullName,
+				this.mstr_MaskColumnName,
+				this.Cmd_ForChkpt(true),
 				lowValue,
 				highValue,
-				(this.String_8 == null) ? null : (" AND " + this.String_8)
+				(this.mstr_ColumnFullName == null) ? null : (" AND " + this.mstr_ColumnFullName)
 			});
 			return query;
 		}
 
-		protected override string BuildMinMaxQuery()
+		protected override string GetMinMaxSql()
 		{
 			string query = "SELECT CONVERT(BIGINT,MIN({1})) a,CONVERT(BIGINT,MAX({1})) b,COUNT(*) c FROM {0} {2} {3}";
 			query = string.Format(query, new object[]
 			{
-				this.String_4,
-				this.String_0,
-				this.method_4(true),
-				(this.String_8 == null) ? null : (" where " + this.String_8)
+				this.mstr_TableFullName,
+				this.mstr_MaskColumnName,
+				this.Cmd_ForChkpt(true),
+				(this.mstr_ColumnFullName == null) ? null : (" where " + this.mstr_ColumnFullName)
 			});
 			return query;
 		}
 
-		protected override string BuildTopMaxQuery(long minValue, int top, long maxValue)
+		protected override string GetTopNMaxSql(long minValue, int top, long maxValue)
 		{
 			// The inner query takes at most {1} rows in ascending order from the range, so m2 is
 			// the upper bound of the next batch and c its size. Example: top 1000 with 5000
@@ -512,21 +512,21 @@ namespace DataConnector.SqlServer
 			string query = "SELECT CONVERT(BIGINT,MAX(a)) m2,COUNT(*) c FROM (SELECT TOP {1} {0} a FROM {2} {3} WHERE {0} BETWEEN CONVERT(BIGINT,{4}) AND CONVERT(BIGINT,{5}) {6} ORDER BY {0}) TAB_1";
 			query = string.Format(query, new object[]
 			{
-				this.String_0,
+				this.mstr_MaskColumnName,
 				top,
-				this.String_4,
-				this.method_4(true),
+				this.mstr_TableFullName,
+				this.Cmd_ForChkpt(true),
 				minValue,
 				maxValue,
-				(this.String_8 == null) ? null : (" AND " + this.String_8)
+				(this.mstr_ColumnFullName == null) ? null : (" AND " + this.mstr_ColumnFullName)
 			});
 			return query;
 		}
 
-		protected override string BuildMaxCountQuery(long minValue, long maxValue, long limit)
+		protected override string GetMaxCountSql(long minValue, long maxValue, long limit)
 		{
 			string query = null;
-			SyncMode mode = GEnum1_1;
+			SyncMode mode = TargetMode;
 			object lowValue;
 			object highValue;
 			switch (mode)
@@ -546,21 +546,21 @@ namespace DataConnector.SqlServer
 			}
 			query = string.Format(query, new object[]
 			{
-				this.String_0,
+				this.mstr_MaskColumnName,
 				0,
-				this.String_4,
-				this.method_4(true),
+				this.mstr_TableFullName,
+				this.Cmd_ForChkpt(true),
 				lowValue,
 				highValue,
-				(this.String_8 == null) ? null : (" AND " + this.String_8)
+				(this.mstr_ColumnFullName == null) ? null : (" AND " + this.mstr_ColumnFullName)
 			});
 			return query;
 		}
 
-		protected override string BuildDeleteRangeQuery(long minValue, long maxValue, bool inside)
+		protected override string GetDeleteRangeSql(long minValue, long maxValue, bool inside)
 		{
 			string query = null;
-			SyncMode mode = GEnum1_1;
+			SyncMode mode = TargetMode;
 			object lowValue;
 			object highValue;
 			switch (mode)
@@ -580,65 +580,65 @@ namespace DataConnector.SqlServer
 			}
 			query = string.Format(query, new object[]
 			{
-				this.String_4,
-				this.String_0,
+				this.mstr_TableFullName,
+				this.mstr_MaskColumnName,
 				inside ? "" : "NOT",
 				lowValue,
 				highValue,
-				(this.String_8 == null) ? null : (" AND " + this.String_8)
+				(this.mstr_ColumnFullName == null) ? null : (" AND " + this.mstr_ColumnFullName)
 			});
 			return query;
 		}
 
-		protected override string BuildDeleteInQuery(FilterSet.RangeFilter range)
+		protected override string GetDeleteRangeInSql(FilterSet.RangeFilter range)
 		{
 			string query = null;
-			SyncMode mode = GEnum1_1;
+			SyncMode mode = TargetMode;
 			object lowValue;
 			object highValue;
 			switch (mode)
 			{
 			case SyncMode.Incremental:
-				// range.string_0 is inserted verbatim into IN (...) and must hold at least one
+				// range.MUSID_COER is inserted verbatim into IN (...) and must hold at least one
 				// value.
 				query = "DELETE FROM {0} WHERE {1} BETWEEN CONVERT(BIGINT,{2}) AND CONVERT(BIGINT,{3}) AND {1} IN ({4}) {5}";
-				lowValue = range.long_0;
-				highValue = range.long_1;
+				lowValue = range.FIRST_TIME;
+				highValue = range.LAST_TIME;
 				break;
 			case SyncMode.Merge:
 				query = "DELETE FROM {0} WHERE {1} BETWEEN {2} AND {3} AND {1} IN ({4}) {5}";
-				lowValue = this.Cmd_FormatDateTimeValue(range.long_0);
-				highValue = this.Cmd_FormatDateTimeValue(range.long_1);
+				lowValue = this.Cmd_FormatDateTimeValue(range.FIRST_TIME);
+				highValue = this.Cmd_FormatDateTimeValue(range.LAST_TIME);
 				break;
 			default:
 				throw new NotImplementedException();
 			}
 			query = string.Format(query, new object[]
 			{
-				this.String_4,
-				this.String_0,
+				this.mstr_TableFullName,
+				this.mstr_MaskColumnName,
 				lowValue,
 				highValue,
-				range.string_0,
-				(this.String_8 == null) ? null : (" AND " + this.String_8)
+				range.MUSID_COER,
+				(this.mstr_ColumnFullName == null) ? null : (" AND " + this.mstr_ColumnFullName)
 			});
 			return query;
 		}
 
-		protected override string BuildDeleteNullQuery()
+		protected override string GetDeleteNullSql()
 		{
-			string query = string.Format("DELETE FROM {0} WHERE {1} IS NULL {2}", this.String_4, this.String_0, (this.String_8 == null) ? null : (" AND " + this.String_8));
+			string query = string.Format("DELETE FROM {0} WHERE {1} IS NULL {2}", this.mstr_TableFullName, this.mstr_MaskColumnName, (this.mstr_ColumnFullName == null) ? null : (" AND " + this.mstr_ColumnFullName));
 			return query;
 		}
 
-		protected override string BuildSelectRangeQuery(long minValue, long maxValue, string extraColumns, bool useTimestamp)
+		protected override string GetSelectOrderedSql(long minValue, long maxValue, string extraColumns, bool useTimestamp)
 		{
 			string query = null;
 			object lowValue;
 			object highValue;
 			if (useTimestamp)
 			{
-				// When useTimestamp is set, GEnum1_1 is not consulted and bounds are always
+				// When useTimestamp is set, TargetMode is not consulted and bounds are always
 				// compared as timestamps.
 				query = "SELECT CONVERT(BIGINT,{0}) {5} FROM {1} {2} WHERE {0} BETWEEN CONVERT(TIMESTAMP,CAST({3} AS BIGINT)) AND CONVERT(TIMESTAMP,CAST({4} AS BIGINT)) {6} ORDER BY {0}";
 				lowValue = minValue;
@@ -646,7 +646,7 @@ namespace DataConnector.SqlServer
 			}
 			else
 			{
-				switch (GEnum1_1)
+				switch (TargetMode)
 				{
 				case SyncMode.Incremental:
 					query = "SELECT CONVERT(BIGINT,{0}) {5} FROM {1} {2} WHERE {0} BETWEEN CONVERT(BIGINT,{3}) AND CONVERT(BIGINT,{4}) {6} ORDER BY {0}";
@@ -654,7 +654,7 @@ namespace DataConnector.SqlServer
 					highValue = maxValue;
 					break;
 				case SyncMode.Merge:
-					if (Interface1_0.DBVersion_0 != DBVersion.MySql)
+					if (PeerTable.SourceVersion != DBVersion.MySql)
 					{
 						throw new NotImplementedException();
 					}
@@ -671,58 +671,58 @@ namespace DataConnector.SqlServer
 			}
 			return string.Format(query, new object[]
 			{
-				this.String_0,
-				this.String_4,
-				this.method_4(false),
+				this.mstr_MaskColumnName,
+				this.mstr_TableFullName,
+				this.Cmd_ForChkpt(false),
 				lowValue,
 				highValue,
 				string.IsNullOrEmpty(extraColumns) ? null : ("," + extraColumns),
-				(this.String_8 == null) ? null : (" AND " + this.String_8)
+				(this.mstr_ColumnFullName == null) ? null : (" AND " + this.mstr_ColumnFullName)
 			});
 		}
 
-		protected override string BuildSelectColumnsRangeQuery(string columns, long minValue, long maxValue)
+		protected override string GetSelectRangeSql(string columns, long minValue, long maxValue)
 		{
 			// A null columns argument selects every column.
 			string query = "SELECT {0} FROM {1} {2} WHERE {3} BETWEEN CONVERT(TIMESTAMP,CAST({4} AS BIGINT)) AND CONVERT(TIMESTAMP,CAST({5} AS BIGINT)) {6}";
 			query = string.Format(query, new object[]
 			{
 				(columns == null) ? "*" : columns,
-				this.String_4,
-				this.method_4(false),
-				this.String_0,
+				this.mstr_TableFullName,
+				this.Cmd_ForChkpt(false),
+				this.mstr_MaskColumnName,
 				minValue,
 				maxValue,
-				(this.String_8 == null) ? null : (" AND " + this.String_8)
+				(this.mstr_ColumnFullName == null) ? null : (" AND " + this.mstr_ColumnFullName)
 			});
 			return query;
 		}
 
-		protected override string BuildSelectInRangeQuery(string columns, FilterSet.RangeFilter range)
+		protected override string GetSelectRangeInSql(string columns, FilterSet.RangeFilter range)
 		{
 			string query = "SELECT {0} FROM {1} {2} WHERE {3} BETWEEN CONVERT(TIMESTAMP,CAST({4} AS BIGINT)) AND CONVERT(TIMESTAMP,CAST({5} AS BIGINT)) AND {3} IN({6}) {7}";
 			query = string.Format(query, new object[]
 			{
 				(columns == null) ? "*" : columns,
-				this.String_4,
-				this.method_4(false),
-				this.String_0,
-				range.long_0,
-				range.long_1,
-				range.string_0,
-				(this.String_8 == null) ? null : (" AND " + this.String_8)
+				this.mstr_TableFullName,
+				this.Cmd_ForChkpt(false),
+				this.mstr_MaskColumnName,
+				range.FIRST_TIME,
+				range.LAST_TIME,
+				range.MUSID_COER,
+				(this.mstr_ColumnFullName == null) ? null : (" AND " + this.mstr_ColumnFullName)
 			});
 			return query;
 		}
 
-		protected override string BuildBinaryKeyCondition(string columnName, long value)
+		protected override string GetEqualityCondition(string columnName, long value)
 		{
 			// Example: column c and value 7 give c=CONVERT(BINARY(4),CONVERT(BIGINT,7)). The
 			// 4-byte width matches DEFAULT_SOURCE_MUSID_FIELD_TYPE_SIZE.
 			return string.Format("{0}=CONVERT(BINARY(4),CONVERT(BIGINT,{1}))", columnName, value);
 		}
 
-		protected override QueryCommand BuildSelectCommand(string columns, string[] keyColumns)
+		protected override QueryCommand CreateSelectCommand(string columns, string[] keyColumns)
 		{
 			StringBuilder stringBuilder = new StringBuilder();
 			int num = 0;
@@ -735,21 +735,21 @@ namespace DataConnector.SqlServer
 				// Parameters are named @PS_0, @PS_1 and so on, in keyColumns order. keyColumns
 				// must hold at least one name, or the WHERE clause is left empty.
 				string parameterName = "@PS_" + num++;
-				stringBuilder.Append(this.ginterface6_0.EscapeName(keyColumn) + "=" + parameterName);
+				stringBuilder.Append(this._connector.EscapeName(keyColumn) + "=" + parameterName);
 			}
-			QueryCommand command = this.ginterface6_0.CreateCommand(string.Format("SELECT {0} FROM {1} WHERE {2}", columns, this.String_4, stringBuilder.ToString()), false);
+			QueryCommand command = this._connector.CreateCommand(string.Format("SELECT {0} FROM {1} WHERE {2}", columns, this.mstr_TableFullName, stringBuilder.ToString()), false);
 			// The counter restarts here so the parameters added below get exactly the names used
 			// in the WHERE text. Their values start as null and are set later.
 			num = 0;
 			string[] array = keyColumns;
 			for (int i = 0; i < array.Length; i++)
 			{
-				command.method_1("@PS_" + num++, null);
+				command.AddParameter("@PS_" + num++, null);
 			}
 			return command;
 		}
 
-		protected override QueryCommand BuildDeleteCommand(string[] keyColumns)
+		protected override QueryCommand CreateDeleteCommand(string[] keyColumns)
 		{
 			StringBuilder stringBuilder = new StringBuilder();
 			int num = 0;
@@ -760,14 +760,14 @@ namespace DataConnector.SqlServer
 					stringBuilder.Append(" AND ");
 				}
 				string parameterName = "@PS_" + num++;
-				stringBuilder.Append(this.ginterface6_0.EscapeName(keyColumn) + "=" + parameterName);
+				stringBuilder.Append(this._connector.EscapeName(keyColumn) + "=" + parameterName);
 			}
-			QueryCommand command = this.ginterface6_0.CreateCommand(string.Format("DELETE FROM {1} WHERE {2}", null, this.String_4, stringBuilder.ToString()), false);
+			QueryCommand command = this._connector.CreateCommand(string.Format("DELETE FROM {1} WHERE {2}", null, this.mstr_TableFullName, stringBuilder.ToString()), false);
 			num = 0;
 			string[] array = keyColumns;
 			for (int i = 0; i < array.Length; i++)
 			{
-				command.method_1("@PS_" + num++, null);
+				command.AddParameter("@PS_" + num++, null);
 			}
 			return command;
 		}
@@ -782,7 +782,7 @@ namespace DataConnector.SqlServer
 				// ] is doubled for the bracketed name and ' for the string literal. OBJECT_ID
 				// gives NULL when the table is absent, which concatenates to an empty string. Any
 				// exception also counts as absent.
-				if (!string.IsNullOrEmpty(string.Concat(this.ginterface6_0.ExecuteScalar("select OBJECT_ID('tempdb..[" + objectName.Replace("]", "]]").Replace("'", "''") + "]');"))))
+				if (!string.IsNullOrEmpty(string.Concat(this._connector.ExecuteScalar("select OBJECT_ID('tempdb..[" + objectName.Replace("]", "]]").Replace("'", "''") + "]');"))))
 				{
 					return true;
 				}

@@ -1,0 +1,138 @@
+using System;
+using System.Collections.Generic;
+using TorlaLia.CommLibrary.Entity;
+using TorlaLia.DataConnector.DBSchema.Entity;
+using TorlaLia.SyncNavigator.CommLib.SyncService.SyncDB.Entity;
+using TorlaLia.SyncNavigator.SyncLib.Entity;
+using TorlaLia.SyncNavigator.SyncLib.SyncDB.Entity;
+
+namespace SyncEngine
+{
+    /// <summary>The column planning of a sync item: which columns move, under which names.</summary>
+    internal static class ProjectSyncHelpers
+    {
+        private static bool Contains(DBColumnInfoColl columns, string name)
+        {
+            foreach (DBColumnInfo column in columns)
+            {
+                if (string.Equals(column.ColumnName, name, StringComparison.OrdinalIgnoreCase)) return true;
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// Whether the target structure has to be derived from the source: for a target table to
+        /// create, or for source columns the target lacks when the target may be rewritten.
+        /// </summary>
+        public static bool smethod_0(DBSyncConfigInfo config, DBColumnInfoColl sourceColumns, DBColumnInfoColl destColumns)
+        {
+            if (destColumns == null || destColumns.Count == 0)
+            {
+                return config.Content_AllowCreateNewTable;
+            }
+            if (config.Content_AllowRewriterDestStruct)
+            {
+                foreach (DBColumnInfo column in sourceColumns)
+                {
+                    if (!Contains(destColumns, column.ColumnName)) return true;
+                }
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// Plans the transfer: the source columns whose target column exists are selected (by
+        /// source name) and inserted (by target name, plus the target's source-id column). Key
+        /// columns missing on either side are listed.
+        /// </summary>
+        public static void smethod_1(App.SyncServices.ISyncTable sourceTable, App.SyncServices.ISyncTable destTable, DBColumnInfoColl sourceColumns, DBColumnInfoColl destColumns,
+            DBSyncProjectItemTransContent transContent, string[] keys, string sourceMaskName, string destSourceIdColumn, CommDicString renames, bool mergeMode,
+            out List<string> missingInSource, out List<string> missingInDest, out string selectColumns, out string insertColumnList, out List<string> insertColumns)
+        {
+            missingInSource = new List<string>();
+            missingInDest = new List<string>();
+            if (keys != null)
+            {
+                foreach (string key in keys)
+                {
+                    if (!Contains(sourceColumns, key)) missingInSource.Add(key);
+                    if (!Contains(destColumns, DestName(renames, key))) missingInDest.Add(key);
+                }
+            }
+            List<string> selected = new List<string>();
+            insertColumns = new List<string>();
+            foreach (DBColumnInfo column in sourceColumns)
+            {
+                string destName = DestName(renames, column.ColumnName);
+                if (IsSourceIdColumn(column.ColumnName) || !Contains(destColumns, destName)) continue;
+                selected.Add(column.ColumnName);
+                insertColumns.Add(destName);
+            }
+            if (!string.IsNullOrEmpty(destSourceIdColumn))
+            {
+                insertColumns.Add(destSourceIdColumn);
+            }
+            selectColumns = sourceTable.Connector.JoinValues(selected);
+            insertColumnList = insertColumns.Count == 0 ? null : destTable.Connector.JoinValues(insertColumns);
+        }
+
+        private static bool IsSourceIdColumn(string name)
+        {
+            return string.Equals(name, SyncAddress.DEFAULT_SOURCE_ID_FIELD_NAME, StringComparison.OrdinalIgnoreCase);
+        }
+
+        private static string DestName(CommDicString renames, string sourceName)
+        {
+            foreach (CommDicItem<string> item in renames)
+            {
+                if (string.Equals(item.Key, sourceName, StringComparison.OrdinalIgnoreCase)) return item.Value;
+            }
+            return sourceName;
+        }
+
+        /// <summary>
+        /// The source columns to transfer, named as in the target: the source mask column takes
+        /// the target mask name. renames lists each renamed column (source name, target name).
+        /// </summary>
+        public static DBColumnInfoColl smethod_2(DBSyncProjectItem item, DBColumnInfoColl sourceColumns, string[] keys, string sourceMaskName, string destMaskName, bool mergeMode, out CommDicString renames)
+        {
+            renames = new CommDicString();
+            DBColumnInfoColl result = new DBColumnInfoColl();
+            foreach (DBColumnInfo column in sourceColumns)
+            {
+                if (IsSourceIdColumn(column.ColumnName)) continue;
+                if (string.Equals(column.ColumnName, sourceMaskName, StringComparison.OrdinalIgnoreCase) && !string.Equals(sourceMaskName, destMaskName, StringComparison.OrdinalIgnoreCase))
+                {
+                    renames.Add(column.ColumnName, destMaskName);
+                    DBColumnInfo renamed = App.SyncServices.DatabaseDialect.CloneColumn(column);
+                    renamed.ColumnName = destMaskName;
+                    result.Add(renamed);
+                    continue;
+                }
+                result.Add(column);
+            }
+            return result;
+        }
+
+        /// <summary>Whether an inserted target column is an identity/auto-increment column (all columns when insertColumns is null).</summary>
+        public static bool smethod_3(DBColumnInfoColl destColumns, string[] insertColumns)
+        {
+            foreach (DBColumnInfo column in destColumns)
+            {
+                if (column.AutoIncrement == null) continue;
+                if (insertColumns == null) return true;
+                foreach (string name in insertColumns)
+                {
+                    if (string.Equals(name, column.ColumnName, StringComparison.OrdinalIgnoreCase)) return true;
+                }
+            }
+            return false;
+        }
+
+        /// <summary>The notifier's text formatter; see ns55.NotifierInvoker ([engine-options] fills it).</summary>
+        public static string smethod_4(string text, object[] args)
+        {
+            return text;
+        }
+    }
+}
