@@ -2230,7 +2230,7 @@ namespace SyncEngine
             }
             if (needLog && this.writeSyncLog)
             {
-                ns69.LogFormatter<LogMessageMapping.LogEntryType>.smethod_7(LogMessageMapping.LogEntryFactory2.smethod_2((isError ? LogType.Error : LogType.Info), DBSyncLogID.SYNC_GLOBAL_STATE_MESSAGE, this.sourceId, new string[] { ns69.LogFormatter<LogMessageMapping.LogEntryType>.smethod_3(messageCode) }, args));
+                ns69.LogFormatter<LogMessageMapping.LogEntryType>.Write(LogMessageMapping.LogEntryFactory2.Create((isError ? LogType.Error : LogType.Info), DBSyncLogID.SYNC_GLOBAL_STATE_MESSAGE, this.sourceId, new string[] { ns69.LogFormatter<LogMessageMapping.LogEntryType>.smethod_3(messageCode) }, args));
             }
         }
         private void SetItemMessage(DBSyncProjectItemState itemState, DBSyncProjectStateMessageCode messageCode, string[] args, bool isError, float? progress = null, bool needLog = true)
@@ -2244,7 +2244,7 @@ namespace SyncEngine
 
             if (needLog && this.writeSyncLog)
             {
-                ns69.LogFormatter<LogMessageMapping.LogEntryType>.smethod_7(LogMessageMapping.LogEntryFactory2.smethod_2((isError ? LogType.Error : LogType.Info), DBSyncLogID.SYNC_GLOBAL_STATE_MESSAGE, this.sourceId, new string[] { ns69.LogFormatter<LogMessageMapping.LogEntryType>.smethod_3(messageCode) }, args));
+                ns69.LogFormatter<LogMessageMapping.LogEntryType>.Write(LogMessageMapping.LogEntryFactory2.Create((isError ? LogType.Error : LogType.Info), DBSyncLogID.SYNC_GLOBAL_STATE_MESSAGE, this.sourceId, new string[] { ns69.LogFormatter<LogMessageMapping.LogEntryType>.smethod_3(messageCode) }, args));
             }
         }
         /// <summary>
