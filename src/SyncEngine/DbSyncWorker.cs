@@ -1779,10 +1779,10 @@ namespace SyncEngine
                                                 {
                                                     foreach (CommDicItem<string> ccParamCur in columnRenames)
                                                     {
-                                                        DataColumn dcByvar = srcTable_loop.Columns[ccParamCur.Key];
+                                                        DataColumn dcByvar = srcTable_loop.Columns[ccParamCur.String_0];
                                                         if (dcByvar != null)
                                                         {
-                                                            dcByvar.ColumnName = ccParamCur.Value;
+                                                            dcByvar.ColumnName = ccParamCur.Prop_0;
                                                         }
                                                     }
                                                 }

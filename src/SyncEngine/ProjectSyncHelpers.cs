@@ -85,7 +85,7 @@ namespace SyncEngine
         {
             foreach (CommDicItem<string> item in renames)
             {
-                if (string.Equals(item.Key, sourceName, StringComparison.OrdinalIgnoreCase)) return item.Value;
+                if (string.Equals(item.String_0, sourceName, StringComparison.OrdinalIgnoreCase)) return item.Prop_0;
             }
             return sourceName;
         }
@@ -103,7 +103,7 @@ namespace SyncEngine
                 if (IsSourceIdColumn(column.ColumnName)) continue;
                 if (string.Equals(column.ColumnName, sourceMaskName, StringComparison.OrdinalIgnoreCase) && !string.Equals(sourceMaskName, destMaskName, StringComparison.OrdinalIgnoreCase))
                 {
-                    renames.Add(column.ColumnName, destMaskName);
+                    renames.Add(new CommDicItem<string>(column.ColumnName, destMaskName));
                     DBColumnInfo renamed = App.SyncServices.DatabaseDialect.CloneColumn(column);
                     renamed.ColumnName = destMaskName;
                     result.Add(renamed);
