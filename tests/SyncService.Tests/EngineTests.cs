@@ -40,6 +40,7 @@ namespace SyncService.Tests
                 + "INSERT INTO `{0}`.t1 VALUES (1,'one',1.50,'2020-01-02 03:04:05'),(2,'two',NULL,NULL),(3,'three',3.25,'2021-06-07 08:09:10');"
                 + "CREATE TABLE `{0}`.t2 (code CHAR(3) PRIMARY KEY, qty INT UNSIGNED NOT NULL);"
                 + "INSERT INTO `{0}`.t2 VALUES ('a',1),('b',2);"
+                + "CREATE TABLE `{0}`.big (id INT PRIMARY KEY, v INT NOT NULL); INSERT INTO `{0}`.big SELECT seq, seq * 2 FROM `{0}`.seq_1_to_1500;"
                 + "CREATE TABLE `{0}`.nokey (v INT NOT NULL); INSERT INTO `{0}`.nokey VALUES (7),(8);");
         }
 
@@ -138,7 +139,7 @@ namespace SyncService.Tests
             Assert.False(SyncerRegistry.CheckDatabaseExists(Address(null), src + "x", 5));
 
             var tables = SyncerRegistry.GetStructInfo(Address(src), 5, true, false, src, null, true).Data;
-            Assert.Equal(new[] { "nokey", "t1", "t2" }, tables.TableInfo.Select(t => t.TableName).OrderBy(n => n).ToArray());
+            Assert.Equal(new[] { "big", "nokey", "t1", "t2" }, tables.TableInfo.Select(t => t.TableName).OrderBy(n => n).ToArray());
             Assert.Null(tables.ViewInfo);
             var columns = SyncerRegistry.GetColumnStructInfos(Address(src), 5, src, null, "t1").Data;
             Assert.Equal(new[] { "id", "name", "price", "made" }, columns.Select(c => c.ColumnInfo.ColumnName).ToArray());
@@ -157,8 +158,9 @@ namespace SyncService.Tests
         public void Worker_CopiesTablesAndKeepsThemInStep()
         {
             // The source tables have no mask column: the worker adds one (filled by a multi-statement
-            // batch with user variables) and creates both target tables.
-            Run run = Project("t1", "t2").Go();
+            // batch with user variables) and creates the target tables. The 1500 rows of big have
+            // 1500 mask values and move in two windows.
+            Run run = Project("t1", "t2", "big").Go();
             Assert.True(run.Result, run.ToString());
             Assert.Equal((int)Code.SYNC_STOP_SUCC, run.State.MessageCode);
             Assert.Equal(SyncState.IsSucc, run.Item(0).State);
@@ -166,7 +168,8 @@ namespace SyncService.Tests
             Assert.Equal(new[] { "3", "0", "0" }, run.Item(0).MessageArgs.Skip(1).Take(3).ToArray());
             Assert.Equal(3, run.Item(0).AddCount);
             Assert.Equal(2, run.Item(1).AddCount);
-            Assert.Equal(5, run.State.TotalTransedCount);
+            Assert.Equal(1505, run.State.TotalTransedCount);
+            Assert.Equal("1500,2251500", Rows(Sql("SELECT COUNT(*), SUM(v) FROM `{1}`.big")));
             const string t1 = "SELECT id,name,price,made FROM `{0}`.t1 ORDER BY id";
             Assert.Equal(Rows(Sql(t1)), Rows(Sql(t1.Replace("{0}", "{1}"))));
             Assert.Equal("a,1|b,2", Rows(Sql("SELECT code,qty FROM `{1}`.t2 ORDER BY code")));
