@@ -1,3 +1,4 @@
+using System;
 using System.Collections;
 using System.Collections.Generic;
 using App.SyncServices;
@@ -29,7 +30,7 @@ namespace App.SyncOptions
 
         public FilterSet(int capacity, int maxRowsPerRange)
         {
-            this.ranges = new List<RangeFilter>(capacity < 16 ? 16 : capacity / 16);
+            this.ranges = new List<RangeFilter>(Math.Min(Math.Max(capacity, 0), 4096));
             this.maxRowsPerRange = maxRowsPerRange < 1 ? 1 : maxRowsPerRange;
         }
 
