@@ -273,7 +273,7 @@ namespace SyncService.Tests
         }
 
         /// <summary>
-        /// A used MySQL-to-MySQL project; each table is copied to table_projectId.
+        /// A used MySQL-to-MySQL project copying the tables to tables of the same names.
         /// </summary>
         private static DBSyncProjectInfo DbProject(long id, string source, string dest, string password, params string[] tables)
         {
@@ -290,7 +290,6 @@ namespace SyncService.Tests
             {
                 item.SourceSchema = null;
                 item.SourceObjectType = "TABLE";
-                item.DestObjectName = item.SourceObjectName + "_" + id;
                 item.TransContent = new DBSyncProjectItemTransContent();
             }
             return project;
@@ -320,10 +319,15 @@ namespace SyncService.Tests
             return File.ReadAllText(file).Contains("\t" + (int)eventId + "\t" + sourceId + "\t");
         }
 
-        private static void WithDatabases(string tables, Action<string, string, long> test)
+        /// <summary>
+        /// A source database with the tables (three rows each) and an empty target database; each project has
+        /// its own tables, as the worker adds its flag column to them.
+        /// </summary>
+        private static void WithDatabases(string[] tables, Action<string, string, long> test)
         {
             string suffix = Guid.NewGuid().ToString("N").Substring(0, 12);
-            Sql(string.Format("CREATE DATABASE sch_s_{0}; CREATE DATABASE sch_d_{0}; USE sch_s_{0}; {1}", suffix, tables));
+            Sql(string.Format("CREATE DATABASE sch_s_{0}; CREATE DATABASE sch_d_{0}; USE sch_s_{0}; ", suffix)
+                + string.Concat(tables.Select(t => string.Format("CREATE TABLE {0} (id INT PRIMARY KEY, v VARCHAR(20)); INSERT INTO {0} VALUES (1,'x'),(2,'y'),(3,'z');", t))));
             try
             {
                 test("sch_s_" + suffix, "sch_d_" + suffix, new Random().Next(1, 100000000) * 10L);
@@ -337,11 +341,11 @@ namespace SyncService.Tests
         [Fact]
         public void Run_ScheduleJobsRunTheWorkerAndReportTheirStates()
         {
-            WithDatabases("CREATE TABLE a (id INT PRIMARY KEY, v VARCHAR(20)); INSERT INTO a VALUES (1,'x'),(2,'y'),(3,'z');", (source, dest, b) =>
+            WithDatabases(new[] { "a1", "a3", "a4" }, (source, dest, b) =>
             {
-                DBSyncProjectInfo follow = DbProject(b + 4, source, dest, null, "a");
+                DBSyncProjectInfo follow = DbProject(b + 4, source, dest, null, "a4");
                 follow.ConfigInfo.Run_RunOtherProjectWhenSync_Succ = "P" + (b + 1);
-                SyncProjectTask task = LoadScheduler(new[] { DbProject(b + 1, source, dest, null, "a"), DbProject(b + 2, source, dest, "wrong", "a"), DbProject(b + 3, source, dest, null, "a"), follow },
+                SyncProjectTask task = LoadScheduler(new[] { DbProject(b + 1, source, dest, null, "a1"), DbProject(b + 2, source, dest, "wrong", "a2"), DbProject(b + 3, source, dest, null, "a3"), follow },
                     Schedule(1, b + 3, true, true));
 
                 DateTime before = DateTime.Now;
@@ -355,7 +359,7 @@ namespace SyncService.Tests
                 DBSyncProjectState state = task.GetProjectState(b + 1);
                 Assert.Equal(SyncState.IsSucc, state.State);
                 Assert.True(state.StopTime >= before);
-                Assert.Equal(3L, Convert.ToInt64(Sql(string.Format("SELECT COUNT(*) FROM {0}.a_{1}", dest, b + 1))));
+                Assert.Equal(3L, Convert.ToInt64(Sql("SELECT COUNT(*) FROM " + dest + ".a1")));
                 Assert.True(Logged(DBSyncLogID.SYNC_STARTED_MANUAL, b + 1) && Logged(DBSyncLogID.SYNC_STOPED_SUCC_MANUAL, b + 1));
                 Assert.Equal(SyncState.IsErr, task.GetProjectState(b + 2).State);
                 Assert.True(Logged(DBSyncLogID.SYNC_STOPED_FAIL, b + 2));
@@ -378,17 +382,17 @@ namespace SyncService.Tests
         [Fact]
         public void Stop_AbortsRunningJobsAndTheirUnfinishedItems()
         {
-            WithDatabases("CREATE TABLE big (id INT PRIMARY KEY, v VARCHAR(20)); INSERT INTO big VALUES (1,'x'),(2,'y'); CREATE TABLE a (id INT PRIMARY KEY); INSERT INTO a VALUES (1);", (source, dest, b) =>
+            WithDatabases(new[] { "l1", "c1", "l2", "c2" }, (source, dest, b) =>
             {
-                DBSyncProjectInfo[] projects = { DbProject(b + 1, source, dest, null, "big", "a"), DbProject(b + 2, source, dest, null, "big", "a") };
+                DBSyncProjectInfo[] projects = { DbProject(b + 1, source, dest, null, "l1", "c1"), DbProject(b + 2, source, dest, null, "l2", "c2") };
                 Array.ForEach(projects, p => p.ConfigInfo.Optmize_MaxThreadCount = 1);
                 SyncProjectTask task = LoadScheduler(projects);
 
                 using (var locker = new MySqlConnection(env.ConnectionString))
                 {
-                    // Both jobs wait on the locked source table until the lock goes.
+                    // Both jobs wait on their locked first table until the lock goes.
                     locker.Open();
-                    new MySqlCommand(string.Format("LOCK TABLES {0}.big WRITE", source), locker).ExecuteNonQuery();
+                    new MySqlCommand(string.Format("LOCK TABLES {0}.l1 WRITE, {0}.l2 WRITE", source), locker).ExecuteNonQuery();
                     StartJob(task, b + 1, StartupType.User);
                     StartJob(task, b + 2, StartupType.User);
                     WaitFor(() => task.GetPoolState().RunCount == 2 && task.GetProjectStates().Items.All(s => s.State == SyncState.IsRun));
@@ -396,6 +400,7 @@ namespace SyncService.Tests
                     Assert.True(task.IsTaskInPool(b + 1));
                     Assert.Equal(SyncInvokeResultCode.SUCC, task.GetStartResult(b + 1));
                     task.StopAllRunning();
+                    new MySqlCommand("UNLOCK TABLES", locker).ExecuteNonQuery();
                 }
                 WaitFor(() => !task.IsTaskInPool(b + 1) && !task.IsTaskInPool(b + 2), 120000);
 
