@@ -269,9 +269,13 @@ namespace App.SyncServices
             InitSession();
         }
 
+        /// <summary>
+        /// The fast-set statement (SET NOCOUNT ON on SQL Server) runs only for paused tables (bulk
+        /// mode): it hides the affected-row counts the clean and delete steps report.
+        /// </summary>
         private void InitSession()
         {
-            string init = BuildFastSetInit();
+            string init = this.isPaused ? BuildFastSetInit() : null;
             if (init != null) this._connector.ExecuteNonQuery(init);
             string zone = GetTimeZoneSetCommand(this.timeout);
             if (zone != null) this._connector.ExecuteNonQuery(zone);
