@@ -175,16 +175,16 @@ namespace SyncService.Tests
             Assert.Equal("a,1|b,2", Rows(Sql("SELECT code,qty FROM `{1}`.t2 ORDER BY code")));
 
             Thread.Sleep(1100);
-            Sql("INSERT INTO `{0}`.t1 (id,name,price,made) VALUES (4,'four',4,NULL); UPDATE `{0}`.t1 SET name='TWO', price=2 WHERE id=2; DELETE FROM `{0}`.t1 WHERE id=3;"
+            Sql("INSERT INTO `{0}`.t1 (id,name,price,made) VALUES (4,'four',4,NULL); UPDATE `{0}`.t1 SET name='TWO', price=2 WHERE id=2; DELETE FROM `{0}`.t1 WHERE id=1;"
                 + "UPDATE `{0}`.t2 SET qty=5 WHERE code='a';");
             run = Project("t1", "t2").Go();
             Assert.True(run.Result);
             Assert.Equal(Rows(Sql(t1)), Rows(Sql(t1.Replace("{0}", "{1}"))));
-            Assert.Equal("1,one,1.50,01/02/2020 03:04:05|2,TWO,2.00,|4,four,4.00,", Rows(Sql(t1.Replace("{0}", "{1}"))));
+            Assert.Equal("2,TWO,2.00,|3,three,3.25,06/07/2021 08:09:10|4,four,4.00,", Rows(Sql(t1.Replace("{0}", "{1}"))));
             Assert.Equal("a,5|b,2", Rows(Sql("SELECT code,qty FROM `{1}`.t2 ORDER BY code")));
-            // The updated and the deleted row leave the target, by the clean step or by range.
-            Assert.Equal(2, run.Item(0).AddCount);
-            Assert.Equal(2, run.Item(0).DeleteCount + run.Item(0).CleanCount);
+            // The old copies of the updated and the deleted row lie inside the source's mask range:
+            // they go by key, in one transaction.
+            Assert.Equal(new long[] { 2, 2, 0 }, new[] { run.Item(0).AddCount, run.Item(0).DeleteCount, run.Item(0).CleanCount });
 
             run = Project("t1", "t2").Go();
             Assert.True(run.Result);
@@ -239,7 +239,7 @@ namespace SyncService.Tests
         {
             public SqlServerProbe(IDatabaseConnector connector) : base(connector, new CancellationTokenSource()) { }
 
-            public void Columns(DBColumnInfoColl columns) { TableColumns = columns; }
+            public void SetColumns(DBColumnInfoColl columns) { TableColumns = columns; }
             public string MinMaxCount(long a, long b) { return GetMinMaxCountSql(a, b); }
             public string TopMax(long a, int top, long b) { return GetTopNMaxSql(a, top, b); }
             public string DeleteRange(long a, long b, bool inside) { return GetDeleteRangeSql(a, b, inside); }
@@ -259,7 +259,7 @@ namespace SyncService.Tests
             var table = new SqlServerProbe(DataProviderFactory.CreateConnector(DBVersion.SQLServer, null));
             var peer = new MySqlDialect(DataProviderFactory.CreateConnector(DBVersion.MySql, null), new CancellationTokenSource());
             table.Synchronize(peer, SyncDirection.Source, false, "cat", "dbo", "t", "id > 0", null, 1);
-            table.Columns(new DBColumnInfoColl { Col("id", "int", pk: true), Col("name", "nvarchar", 50), Col("ts", "timestamp") });
+            table.SetColumns(new DBColumnInfoColl { Col("id", "int", pk: true), Col("name", "nvarchar", 50), Col("ts", "timestamp") });
             Assert.True(table.IsBusy());
             Assert.Equal("ts", table.SourceName);
             Assert.Equal(App.Modes.SyncMode.Incremental, table.TargetMode);
