@@ -40,7 +40,6 @@ namespace App.SyncServices
         protected DBColumnInfoColl TableColumns;
         protected ISyncTable PeerTable;
 
-        private SyncDirection direction;
         private string database;
         private string schema;
         private string table;
@@ -49,7 +48,6 @@ namespace App.SyncServices
         private string maskName;
         private string sourceIdColumn;
         private bool restrictedToSource;
-        private int retries;
         private int priority;
         private bool isPaused;
         private TimeSpan timeout = TimeSpan.Zero;
@@ -236,12 +234,10 @@ namespace App.SyncServices
         public void Synchronize(ISyncTable peer, SyncDirection direction, bool bulk, string database, string schema, string table, string whereConds, string exchangeFilter, int retries)
         {
             this.PeerTable = peer;
-            this.direction = direction;
             this.database = database;
             this.schema = schema;
             this.table = table;
             this.whereConds = whereConds;
-            this.retries = retries;
             this.mstr_TableFullName = this._connector.FormatFilter(database, schema, table);
             List<string> parts = new List<string>();
             foreach (string part in new string[] { database, schema, table })
