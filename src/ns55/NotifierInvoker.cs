@@ -3,7 +3,6 @@ using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Mail;
-using System.Text;
 using TorlaLia.DevFrameworkLib.ExtendData.Entity;
 using TorlaLia.DevFrameworkLib.ExternalNotifier.Entity;
 
@@ -48,8 +47,6 @@ namespace ns55
                     {
                         message.From = new MailAddress(notifier.SendMailSender);
                         message.To.Add(notifier.SendMailReceiver);
-                        message.SubjectEncoding = Encoding.UTF8;
-                        message.BodyEncoding = Encoding.UTF8;
                         message.Subject = format(notifier.SendMailTitle, args);
                         message.Body = format(notifier.SendMailContent, args);
                         client.EnableSsl = sender.EnableSsl;
