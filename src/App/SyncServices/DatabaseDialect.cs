@@ -790,6 +790,9 @@ namespace App.SyncServices
         public object GetTableValue(string columnList, string[] columns)
         {
             DbDataAdapter adapter = this._connector.CreateDataAdapter();
+            // One statement per row, so that a row the target rejects fails alone (MySqlConnector's
+            // adapter would otherwise send all rows as one batch).
+            adapter.UpdateBatchSize = 1;
             adapter.SelectCommand = this._connector.CreateCommand(string.Format("SELECT {0} FROM {1} WHERE 1=0", columnList, this.mstr_TableFullName), false).DbCommand_0;
             string[] names = new string[columns.Length];
             for (int i = 0; i < columns.Length; i++)
