@@ -96,7 +96,9 @@ namespace SyncService.Tests
             public int Logged(DBSyncProjectStateMessageCode code, string type = null)
             {
                 string file = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "LOG", "DBSyncLog", DateTime.Now.ToString("yyyyMMdd") + ".log");
-                return File.ReadAllLines(file).Select(l => l.Split('\t')).Count(f => f.Length > 4 && f[3] == Id.ToString()
+                string text;
+                using (var reader = new StreamReader(new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))) text = reader.ReadToEnd();
+                return text.Split('\n').Select(l => l.TrimEnd('\r').Split('\t')).Count(f => f.Length > 4 && f[3] == Id.ToString()
                     && (type == null || f[1] == type) && f[4].EndsWith(" " + (int)code));
             }
             public DBSyncProjectItemState Item(int i) { return Items.Items[i]; }
