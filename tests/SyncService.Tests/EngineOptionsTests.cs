@@ -120,11 +120,6 @@ namespace SyncService.Tests
             return run;
         }
 
-        private static string Code(BaseSyncProjectState s)
-        {
-            return ((DBSyncProjectStateMessageCode)s.MessageCode).ToString();
-        }
-
         private const string Table = "CREATE TABLE t (id INT PRIMARY KEY, name VARCHAR(20)); INSERT INTO t VALUES (1,'a'),(2,'b');";
 
         [Fact]
@@ -164,7 +159,7 @@ namespace SyncService.Tests
             info.TransContent[0].SourceObjectName = "missing";
             Assert.False(Sync(info).Result);
             Assert.Equal(new[] { "1" }, Rows(src, "SELECT id FROM ev"));
-            // A side that can't be reached is named: "2" for the target.
+            // A target that can't be reached fails the before-events as well.
             info.TransContent[0].SourceObjectName = "t";
             c.Event_InvokeSqlBeforeExec_Dest = "INSERT INTO ev VALUES (1)";
             info.DestAddress.DbCatalog = dst + "_missing";
