@@ -24,9 +24,7 @@ namespace ns55
             {
                 case ExternalNotifierType.ExecuteFile:
                 {
-                    ProcessStartInfo startInfo = new ProcessStartInfo(notifier.ExecuteFilePath, format(notifier.ExecuteFileArgs, args));
-                    startInfo.UseShellExecute = false;
-                    using (Process process = Process.Start(startInfo))
+                    using (Process process = Process.Start(notifier.ExecuteFilePath, format(notifier.ExecuteFileArgs, args)))
                     {
                         if (notifier.ExecuteFileIsWait && process != null)
                         {
