@@ -129,10 +129,32 @@ namespace SyncEngine
             return false;
         }
 
-        /// <summary>The notifier's text formatter; see ns55.NotifierInvoker ([engine-options] fills it).</summary>
+        /// <summary>
+        /// Fills the texts of a project's external notifier. args are { DBSyncProjectState, bool isSucc }.
+        /// {ProjectName}, {Result} (Succeeded/Failed), {StartTime}, {StopTime} (now while the run ends),
+        /// {TransedCount} and {FailCount} are replaced, in any letter case; any other text stays as it is.
+        /// </summary>
         public static string smethod_4(string text, object[] args)
         {
-            return text;
+            if (string.IsNullOrEmpty(text))
+            {
+                return text;
+            }
+            DBSyncProjectState state = args[0] as DBSyncProjectState;
+            bool isSucc = (bool)args[1];
+            return System.Text.RegularExpressions.Regex.Replace(text, @"\{(\w+)\}", delegate(System.Text.RegularExpressions.Match m)
+            {
+                switch (m.Groups[1].Value.ToUpperInvariant())
+                {
+                    case "PROJECTNAME": return state.Caption;
+                    case "RESULT": return isSucc ? "Succeeded" : "Failed";
+                    case "STARTTIME": return (state.StartTime ?? DateTime.Now).ToString("yyyy-MM-dd HH:mm:ss");
+                    case "STOPTIME": return (state.StopTime ?? DateTime.Now).ToString("yyyy-MM-dd HH:mm:ss");
+                    case "TRANSEDCOUNT": return state.TotalTransedCount.ToString();
+                    case "FAILCOUNT": return state.TotalFailCount.ToString();
+                    default: return m.Value;
+                }
+            });
         }
     }
 }

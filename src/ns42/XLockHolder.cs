@@ -4,38 +4,49 @@ using System.Collections.Generic;
 namespace ns42
 {
     /// <summary>
-    /// The global lock of Other_UseXLock: an in-process lock by key; a null key never blocks.
-    /// Smallest working form for DbSyncWorker; [engine-options] owns it.
+    /// The global lock of the sync projects (Other_UseXLock): an in-process lock by key. Projects
+    /// holding the same key never run at the same time. A null or empty key is always free.
     /// </summary>
-    internal sealed class XLockHolder : IDisposable
+    public sealed class XLockHolder : IDisposable
     {
-        private static readonly HashSet<string> heldKeys = new HashSet<string>();
+        private static readonly HashSet<string> heldKeys = new HashSet<string>(StringComparer.Ordinal);
+
         private readonly string key;
-        private bool owned;
+        private bool isHeld;
 
         public XLockHolder(string key)
         {
             this.key = key;
         }
 
-        /// <summary>Tries to take the lock; true when it is held (or no key is given).</summary>
+        /// <summary>
+        /// Tries to take the lock without waiting; true when this holder has it.
+        /// </summary>
         public bool method_0()
         {
-            if (this.key == null) return true;
+            if (string.IsNullOrEmpty(this.key))
+            {
+                return true;
+            }
             lock (heldKeys)
             {
-                if (!this.owned) this.owned = heldKeys.Add(this.key);
-                return this.owned;
+                if (!this.isHeld)
+                {
+                    this.isHeld = heldKeys.Add(this.key);
+                }
+                return this.isHeld;
             }
         }
 
         public void Dispose()
         {
-            if (!this.owned) return;
             lock (heldKeys)
             {
-                heldKeys.Remove(this.key);
-                this.owned = false;
+                if (this.isHeld)
+                {
+                    heldKeys.Remove(this.key);
+                    this.isHeld = false;
+                }
             }
         }
     }

@@ -1,21 +1,33 @@
-using System;
+using System.Text;
 
 namespace App.Codes
 {
     /// <summary>
-    /// A charset conversion of string values. Declaration only, so that DbSyncWorker compiles;
-    /// [engine-options] (issue 6) implements it.
+    /// A charset conversion: a string is carried from one charset into another, so that it holds
+    /// only what the target charset can hold (the rest becomes the target's replacement character).
     /// </summary>
-    internal class CharsetMap
+    public class CharsetMap
     {
-        public CharsetMap(string fromEncoding, string toEncoding)
+        private readonly Encoding encodingFrom;
+        private readonly Encoding encodingTo;
+
+        public CharsetMap(string from, string to)
         {
-            throw new NotSupportedException("Charset conversion is not implemented yet.");
+            this.encodingFrom = Encoding.GetEncoding(from);
+            this.encodingTo = Encoding.GetEncoding(to);
         }
 
-        public object method_0(object value)
+        /// <summary>
+        /// A string comes back converted; any other value as it is.
+        /// </summary>
+        public object method_0(object v)
         {
-            throw new NotSupportedException("Charset conversion is not implemented yet.");
+            string text = v as string;
+            if (text == null)
+            {
+                return v;
+            }
+            return this.encodingTo.GetString(Encoding.Convert(this.encodingFrom, this.encodingTo, this.encodingFrom.GetBytes(text)));
         }
     }
 }

@@ -1,21 +1,33 @@
-using System;
+using System.Text;
 
 namespace App.Codes
 {
     /// <summary>
-    /// A forced charset on string values. Declaration only, so that DbSyncWorker compiles;
-    /// [engine-options] (issue 6) implements it.
+    /// A forced charset: the characters of a string are taken as bytes of one charset and read again
+    /// as text of another, e.g. Latin-1 text that really holds UTF-8 bytes.
     /// </summary>
-    internal class CharsetPair
+    public class CharsetPair
     {
-        public CharsetPair(string fromEncoding, string toEncoding)
+        private readonly Encoding encodingFrom;
+        private readonly Encoding encodingTo;
+
+        public CharsetPair(string fromEnc, string toEnc)
         {
-            throw new NotSupportedException("Charset conversion is not implemented yet.");
+            this.encodingFrom = Encoding.GetEncoding(fromEnc);
+            this.encodingTo = Encoding.GetEncoding(toEnc);
         }
 
-        public object method_0(object value)
+        /// <summary>
+        /// A string comes back re-read; any other value as it is.
+        /// </summary>
+        public object method_0(object v)
         {
-            throw new NotSupportedException("Charset conversion is not implemented yet.");
+            string text = v as string;
+            if (text == null)
+            {
+                return v;
+            }
+            return this.encodingTo.GetString(this.encodingFrom.GetBytes(text));
         }
     }
 }
