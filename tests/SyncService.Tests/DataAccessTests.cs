@@ -56,8 +56,6 @@ namespace SyncService.Tests
                 Assert.Equal(DBConnectResultCode.SUCC, Connect(c, db).Code);
                 Assert.True(c.IsReadOnly);
                 Assert.Equal(db, c.DatabaseName);
-                // What MySqlSyncProvider.TryGetSession unboxes: MariaDB counts as MySQL 5.
-                Assert.Equal(DBMySqlVersion2.MYSQL_5X, (DBMySqlVersion2)c.GetNativeConnection());
                 c.ExecuteNonQuery("SET time_zone='+02:00'");
                 Assert.Equal(TimeSpan.FromHours(2), c.GetTimeout()); // the session's offset from UTC
                 c.IsConnected();
@@ -79,6 +77,21 @@ namespace SyncService.Tests
                 Assert.Equal(DBConnectResultCode.CONNECTOR_NOT_SUPPORT, c.TestConnection(Server, db, null).Code);
                 Assert.Null(c.GetConnectionInfo(Server, db, null));
                 Assert.Equal("", App.Models.ConnectResultFormatter.ToStringWithRes<DBConnectResultCode>(null, null, null, null));
+            }
+        }
+
+        [Fact]
+        public void Session_VersionCheckUnboxesTheServerVersion()
+        {
+            // TryGetSession used to unbox GetServerVersion's string and always threw.
+            using (DataConnector.MySql.MySqlSyncProvider provider = new DataConnector.MySql.MySqlSyncProvider())
+            {
+                TorlaLia.SyncNavigator.SyncLib.Entity.SyncAddress address = new TorlaLia.SyncNavigator.SyncLib.Entity.SyncAddress
+                    { ConnAddress = Server, DbCatalog = db, ConnUserID = env.UserID, ConnUserPwd = env.Password };
+                Assert.Equal(TorlaLia.SyncNavigator.SyncLib.Entity.SyncConnectResultCode.SUCC, provider.ConnectToAddress(address, new ConnectionOptions(5, null, null), 1).Code);
+                object version;
+                Assert.True(provider.TryGetSession(out version));
+                Assert.Equal(DBMySqlVersion2.MYSQL_5X, version); // MariaDB counts as MySQL 5
             }
         }
 
