@@ -4,6 +4,7 @@ using TorlaLia.SyncNavigator.ServerLib.DynamicService.ReadProjectFrom;
 using TorlaLia.CommLibrary.Entity;
 using System.Data;
 using TorlaLia.DataConnector;
+using TorlaLia.DataConnector.Entity;
 using TorlaLia.SyncNavigator.CommLib.LogService;
 using TorlaLia.DataConnector.DBSchema;
 using TorlaLia.DataConnector.DBSchema.Entity;
@@ -34,7 +35,7 @@ namespace ProjectSync
         {
             get
             {
-                lock (this.gclass63_1)
+                lock (this.syncRoot)
                 {
                     return this.context == null;
                 }
@@ -42,10 +43,10 @@ namespace ProjectSync
         }
         protected ProjectContext SelectTable(string tableName)
         {
-            // The shared context has one TableName, so callers must hold gclass63_1 across
+            // The shared context has one TableName, so callers must hold syncRoot across
             // SelectTable and the call that uses it, or another thread can switch the table in
             // between.
-            lock (this.gclass63_1)
+            lock (this.syncRoot)
             {
                 if (this.context == null)
                 {
@@ -79,7 +80,7 @@ namespace ProjectSync
 
         public bool StartSync()
         {
-            lock (this.gclass63_1)
+            lock (this.syncRoot)
             {
                 try
                 {
@@ -98,7 +99,7 @@ namespace ProjectSync
         }
         public void StopSync()
         {
-            lock (this.gclass63_1)
+            lock (this.syncRoot)
             {
                 try
                 {
@@ -114,7 +115,7 @@ namespace ProjectSync
         }
         public bool Initialize()
         {
-            lock (this.gclass63_1)
+            lock (this.syncRoot)
             {
                 // Cleared first so that a failed or disabled setup leaves IsEmpty true and every
                 // SelectTable returns null.
@@ -131,7 +132,7 @@ namespace ProjectSync
                     IDatabaseConnector dataProvider = DataProviderFactory.smethod_1(string.Concat(ValueConverter.smethod_3(ConfigurationManager.AppSettings["READ_PROJECT_FROM_DB_TYPE"], "SQLServer")), null);
                     dataProvider.SetAutoCommit(true);
                     var connectResult = dataProvider.ConnectTo(connStr, null);
-                    if (connectResult.Code != ProcessReturnType.Succeed)
+                    if (connectResult.Code != DBConnectResultCode.SUCC)
                     {
                         throw new Exception("无法从指定的数据库读取数据库同步项目: " + connectResult.ParseMessage());
 
@@ -169,10 +170,10 @@ namespace ProjectSync
         private void Timer_Elapsed(object sender, System.Timers.ElapsedEventArgs e)        
         {
             // Timer ticks run on pool threads and can overlap. timerLock queues them so that one
-            // batch runs at a time, and it is always taken before gclass63_1.
+            // batch runs at a time, and it is always taken before syncRoot.
             lock (this.timerLock)
             {
-                lock (this.gclass63_1)
+                lock (this.syncRoot)
                 {
                     try
                     {
@@ -321,7 +322,7 @@ namespace ProjectSync
 
         public string[] GetAllUserContents<T, TCollection>(string tableName) where T : ICloneable, IVersionedItem where TCollection : BaseIdeList<T>
         {
-            lock (this.gclass63_1)
+            lock (this.syncRoot)
             {
                 List<string> ret = new List<string>();
                 // Without an initialized context the result is an empty array rather than an
@@ -362,7 +363,7 @@ namespace ProjectSync
         }
         public long GetNextUid(string tableName)
         {
-            lock (this.gclass63_1)
+            lock (this.syncRoot)
             {
 
                 long ret = ValueConverter.smethod_25<long>(this.SelectTable(tableName).Prop_1.DataProvider.ExecuteScalar("SELECT MAX(UID) FROM " + this.SelectTable(tableName).Prop_1.DataProvider.EscapeName(tableName)));
@@ -374,7 +375,7 @@ namespace ProjectSync
 
         public bool InsertItem<T>(string tableName, BaseItem baseItem)
         {
-            lock (this.gclass63_1)
+            lock (this.syncRoot)
             {
                 // Items written here are stored with OwnerID 0, so the timer never treats them as
                 // queued.
@@ -385,7 +386,7 @@ namespace ProjectSync
 
         public bool UpdateItem<T>(string tableName, BaseItem baseItem)
         {
-            lock (this.gclass63_1)
+            lock (this.syncRoot)
             {
                 baseItem.OwnerID = 0;
                 return this.SelectTable(tableName).Prop_1.method_36(baseItem, GetExtendedValues(baseItem, tableName));
@@ -394,7 +395,7 @@ namespace ProjectSync
 
         public bool HasRecords(string tableName)
         {
-            lock (this.gclass63_1)
+            lock (this.syncRoot)
             {
                 return this.SelectTable(tableName).Prop_1.imethod_9();
             }
@@ -402,7 +403,7 @@ namespace ProjectSync
 
         public bool DeleteItem(string tableName, long uid)
         {
-            lock (this.gclass63_1)
+            lock (this.syncRoot)
             {
                 return this.SelectTable(tableName).Prop_1.imethod_7(uid);
             }
