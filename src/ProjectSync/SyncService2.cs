@@ -204,7 +204,7 @@ namespace ProjectSync
                                     dataRow["UserContent"] = this.MergeExtendedValues(dataRow, "SYNCPROJECT");
                                     BaseItem baseItem = this.SelectTable("SYNCPROJECT").Prop_1.method_45(dataRow, null);
                                     DBSyncProjectInfo projectInfo = ProgressHub<ProjectInfoMapper>.Instance.method_15(baseItem);
-                                    ProgressHub<SyncProjectTask>.Instance.method_8(baseItem.UID, projectInfo);
+                                    ProgressHub<SyncProjectTask>.Instance.RemoveTask(baseItem.UID, projectInfo);
                                     baseItem.OwnerID = 0;
                                     baseItem.UpdateTime = DateTime.Now;
                                     this.SelectTable("SYNCPROJECT").Prop_1.method_40(baseItem, new string[] { "OwnerID", "UpdateTime" }, null);
