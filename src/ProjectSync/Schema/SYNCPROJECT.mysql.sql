@@ -1,0 +1,9 @@
+-- Sync projects queued in a database (READ_PROJECT_FROM_DB_TYPE = MySql).
+-- UserContent holds the project's XML; OwnerID 1 queues it, the service sets 0 (taken) or -1 (broken).
+-- Further columns named `Ext/<path>` mirror the node <path> under the XML's root element.
+CREATE TABLE SYNCPROJECT (
+    UID BIGINT NOT NULL PRIMARY KEY,
+    OwnerID BIGINT NOT NULL DEFAULT 0,
+    UpdateTime DATETIME NULL,
+    UserContent LONGTEXT NOT NULL
+) DEFAULT CHARSET=utf8mb4;
