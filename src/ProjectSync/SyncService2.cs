@@ -4,7 +4,6 @@ using TorlaLia.SyncNavigator.ServerLib.DynamicService.ReadProjectFrom;
 using TorlaLia.CommLibrary.Entity;
 using System.Data;
 using TorlaLia.DataConnector;
-using TorlaLia.DataConnector.Entity;
 using TorlaLia.SyncNavigator.CommLib.LogService;
 using TorlaLia.DataConnector.DBSchema;
 using TorlaLia.DataConnector.DBSchema.Entity;
@@ -132,7 +131,7 @@ namespace ProjectSync
                     IDatabaseConnector dataProvider = DataProviderFactory.smethod_1(string.Concat(ValueConverter.smethod_3(ConfigurationManager.AppSettings["READ_PROJECT_FROM_DB_TYPE"], "SQLServer")), null);
                     dataProvider.SetAutoCommit(true);
                     var connectResult = dataProvider.ConnectTo(connStr, null);
-                    if (connectResult.Code != DBConnectResultCode.SUCC)
+                    if (connectResult.Code != TorlaLia.DataConnector.Entity.DBConnectResultCode.SUCC)
                     {
                         throw new Exception("无法从指定的数据库读取数据库同步项目: " + connectResult.ParseMessage());
 
