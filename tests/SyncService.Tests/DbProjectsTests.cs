@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Specialized;
 using System.Configuration;
 using System.IO;
 using System.Reflection;
@@ -68,12 +67,16 @@ namespace SyncService.Tests
             Sql(sql.Replace("CREATE TABLE SYNCPROJECT", "CREATE TABLE " + name));
         }
 
+        /// <summary>Mono makes AppSettings afresh from its cached configuration on each read: the setting goes there.</summary>
         private static void SetSetting(string key, string value)
         {
-            NameValueCollection settings = ConfigurationManager.AppSettings;
-            PropertyInfo readOnly = typeof(NameObjectCollectionBase).GetProperty("IsReadOnly", BindingFlags.NonPublic | BindingFlags.Instance);
-            readOnly.SetValue(settings, false, null);
-            settings.Set(key, value);
+            object system = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            var config = (System.Configuration.Configuration)system.GetType().GetProperty("Configuration", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(system, null);
+            config.AppSettings.Settings.Remove(key);
+            if (value != null)
+            {
+                config.AppSettings.Settings.Add(key, value);
+            }
         }
 
         private static SyncService2 Service(string connStr)
@@ -139,15 +142,24 @@ namespace SyncService.Tests
             Row(done, 0, Xml(done, "done " + db));
             var service = Service(ConnStr);
             Assert.True(service.Initialize());
+            DBSyncProjectInfoColl stored = ProgressHub<ProjectInfoMapper>.Instance.Select();
 
             typeof(SyncService2).GetMethod("Timer_Elapsed", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(service, new object[] { null, null });
 
             Assert.Equal(0L, Convert.ToInt64(Sql("SELECT OwnerID FROM SYNCPROJECT WHERE UID = " + queued)));
             Assert.Equal(-1L, Convert.ToInt64(Sql("SELECT OwnerID FROM SYNCPROJECT WHERE UID = " + broken)));
             Assert.Equal("0 2020-01-02 03:04:05", Sql("SELECT CONCAT(OwnerID, ' ', UpdateTime) FROM SYNCPROJECT WHERE UID = " + done));
-            Assert.Equal("queued " + db, ProgressHub<ProjectInfoMapper>.Instance.Select(queued).Name);
-            Assert.NotNull(ProgressHub<SyncProjectTask>.Instance.GetProjectState(queued));
-            Assert.Null(ProgressHub<SyncProjectTask>.Instance.GetProjectState(done));
+            try
+            {
+                Assert.Equal("queued " + db, ProgressHub<ProjectInfoMapper>.Instance.Select(queued).Name);
+                Assert.NotNull(ProgressHub<SyncProjectTask>.Instance.GetProjectState(queued));
+                Assert.Null(ProgressHub<SyncProjectTask>.Instance.GetProjectState(done));
+            }
+            finally
+            {
+                ProgressHub<ProjectInfoMapper>.Instance.SaveData(stored);
+                ProgressHub<SyncProjectTask>.Instance.RemoveTask(queued, null);
+            }
         }
 
         [Fact]
