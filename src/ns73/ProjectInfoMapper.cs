@@ -2,6 +2,9 @@ using TorlaLia.SyncNavigator.CommLib.LogService.Entity;
 using TorlaLia.SyncNavigator.CommLib.SyncService.SyncDB.Entity;
 using ns34;
 using ns38;
+using System.IO;
+using System.Xml.Serialization;
+using TorlaLia.SyncNavigator.ServerLib.DynamicService.ReadProjectFrom;
 
 namespace ns73
 {
@@ -107,6 +110,20 @@ namespace ns73
 				}
 				return 0L;
 			}
+		}
+
+		/// <summary>
+		/// The project of a SYNCPROJECT row: its UserContent XML (the form this store writes), under the row's UID.
+		/// </summary>
+		public DBSyncProjectInfo method_15(BaseItem baseItem)
+		{
+			DBSyncProjectInfo info;
+			using (StringReader reader = new StringReader(baseItem.UserContent))
+			{
+				info = (DBSyncProjectInfo)new XmlSerializer(typeof(DBSyncProjectInfo)).Deserialize(reader);
+			}
+			info.Id = baseItem.UID;
+			return info;
 		}
 	}
 }
