@@ -3,6 +3,7 @@ using TorlaLia.SyncNavigator.CommLib.SyncService.SyncDB.Entity;
 using System.IO;
 using System.Xml.Serialization;
 using ns34;
+using TorlaLia.SyncNavigator.ServerLib.DynamicService.ReadProjectFrom;
 
 namespace ns73
 {
@@ -122,6 +123,20 @@ namespace ns73
 				}
 				return 0L;
 			}
+		}
+
+		/// <summary>
+		/// The project of a SYNCPROJECT row: its UserContent XML (the form this store writes), under the row's UID.
+		/// </summary>
+		public DBSyncProjectInfo method_15(BaseItem baseItem)
+		{
+			DBSyncProjectInfo info;
+			using (StringReader reader = new StringReader(baseItem.UserContent))
+			{
+				info = (DBSyncProjectInfo)new XmlSerializer(typeof(DBSyncProjectInfo)).Deserialize(reader);
+			}
+			info.Id = baseItem.UID;
+			return info;
 		}
 	}
 }
