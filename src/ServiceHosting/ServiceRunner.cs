@@ -1,0 +1,169 @@
+using System;
+using System.ServiceModel;
+using System.Threading;
+using System.Xml;
+using App.Models;
+using Configuration;
+using LogMessageMapping;
+using MailSenders;
+using ns37;
+using ns69;
+using ProjectSync;
+using SyncNavigator.ProjectSync;
+using ThirdPartyQuery;
+using TorlaLia.SyncNavigator.CommLib.ClientQuery.SyncService.SyncDB;
+using TorlaLia.SyncNavigator.CommLib.LogService.Entity;
+using TrafficMonitoring;
+
+namespace ServiceHosting
+{
+    /// <summary>
+    /// Starts the service's modules in order and stops them in reverse. A module that fails to start is
+    /// logged and the rest go on.
+    /// </summary>
+    public class ServiceRunner
+    {
+        private TrafficSampler sampler;
+        private Timer schedulerTimer;
+        private int schedulerBusy;
+        private ServiceHost clientHost;
+        private ServiceHost thirdPartyHost;
+
+        private static void Log(LogType type, SystemLogID id, long sourceId, params string[] datas)
+        {
+            LogFormatter<LogEntry>.Write(LogEntryFactory.Create(type, id, sourceId, datas));
+        }
+
+        public void Start()
+        {
+            Log(LogType.Info, SystemLogID.SERVICE_STARTING, 1L);
+            try
+            {
+                ProgressHub<MailSenderManager>.Instance.LoadDataByXMLFile();
+            }
+            catch (Exception ex)
+            {
+                Log(LogType.Error, SystemLogID.SERVICE_DATA_READ_FAIL, 1L, ex.Message);
+            }
+            ServiceConfig.WireCallbacks();
+
+            sampler = new TrafficSampler();
+            try
+            {
+                if (sampler.IsEnabled())
+                    sampler.Start();
+                TrafficSampler.BeginSampling();
+            }
+            catch (Exception ex)
+            {
+                Log(LogType.Error, SystemLogID.SERVICE_START_FAIL_MODULE, sampler.ServiceId, ex.Message);
+            }
+
+            if (SyncRuntimeOptions.IsLicenseExpired)
+                Log(LogType.Alert, SystemLogID.SERVICE_LICENSE_IS_EXPIRED_DBSYNC, 1L);
+
+            try
+            {
+                SyncProjectTask task = ProgressHub<SyncProjectTask>.Instance;
+                task.ReloadTaskList();
+                task.LoadMonitorTask();
+                // The period is the IsDue window, so each planned time fires once.
+                int period = Math.Max(1, ServiceConfig.SyncTimerInterval) * 1000;
+                schedulerTimer = new Timer(RunSchedulerPass, task, period, period);
+            }
+            catch (Exception ex)
+            {
+                Log(LogType.Error, SystemLogID.SERVICE_INIT_FAIL_MODULE, 1L, ex.Message);
+            }
+
+            SyncService2 dbProjects = ProgressHub<SyncService2>.Instance;
+            if (dbProjects.Initialize())
+                dbProjects.StartSync();
+
+            try
+            {
+                clientHost = OpenHost(new SyncTransferInvokeService(), typeof(ISyncTransferInvokeManager), ServiceConfig.ClientServicePort);
+            }
+            catch (Exception ex)
+            {
+                Log(LogType.Error, SystemLogID.SERVICE_START_FAIL_CLIENTSERVICE_PORT, 1L, ServiceConfig.ClientServicePort.ToString(), ex.Message);
+            }
+            try
+            {
+                thirdPartyHost = OpenHost(new ThirdPartyQueryService(), typeof(IThirdPartyQuery), ServiceConfig.ThirdPartyPort);
+            }
+            catch (Exception ex)
+            {
+                Log(LogType.Error, SystemLogID.SERVICE_START_FAIL, 1L, ServiceConfig.ThirdPartyPort.ToString(), ex.Message);
+            }
+            Log(LogType.Info, SystemLogID.SERVICE_STARED, 1L);
+        }
+
+        private void RunSchedulerPass(object state)
+        {
+            // A pass still running makes the next tick skip.
+            if (Interlocked.Exchange(ref schedulerBusy, 1) == 1)
+                return;
+            try
+            {
+                ((SyncProjectTask)state).RunWork();
+            }
+            catch (Exception ex)
+            {
+                ExceptionLogger.HandlerException(ex);
+            }
+            finally
+            {
+                Interlocked.Exchange(ref schedulerBusy, 0);
+            }
+        }
+
+        /// <summary>
+        /// Hosts a contract at net.tcp://host:port/ContractName; host 127.0.0.1, or localhost when remote access is allowed.
+        /// </summary>
+        public static ServiceHost OpenHost(object service, Type contract, int port)
+        {
+            string host = ServiceConfig.AllowRemoteAccess ? "localhost" : "127.0.0.1";
+            NetTcpBinding binding = new NetTcpBinding(SecurityMode.None);
+            binding.MaxReceivedMessageSize = ServiceConfig.QueryMaxBuffer;
+            binding.MaxBufferPoolSize = ServiceConfig.QueryMaxBuffer;
+            binding.MaxBufferSize = (int)Math.Min(int.MaxValue, ServiceConfig.QueryMaxBuffer);
+            binding.ReaderQuotas = XmlDictionaryReaderQuotas.Max;
+            ServiceHost serviceHost = new ServiceHost(service);
+            serviceHost.AddServiceEndpoint(contract, binding, "net.tcp://" + host + ":" + port + "/" + contract.Name);
+            serviceHost.Open();
+            return serviceHost;
+        }
+
+        public void Stop()
+        {
+            Log(LogType.Info, SystemLogID.SERVICE_STOPING, 1L);
+            CloseHost(clientHost);
+            CloseHost(thirdPartyHost);
+            if (schedulerTimer != null)
+                schedulerTimer.Dispose();
+            ProgressHub<SyncProjectTask>.Instance.StopAllRunning();
+            SyncService2 dbProjects = ProgressHub<SyncService2>.Instance;
+            dbProjects.StopSync();
+            ((IDisposable)dbProjects).Dispose();
+            TrafficSampler.EndSampling();
+            if (sampler != null && sampler.IsActive)
+                sampler.Stop();
+            Log(LogType.Info, SystemLogID.SERVICE_STOPED, 1L);
+        }
+
+        private static void CloseHost(ServiceHost serviceHost)
+        {
+            if (serviceHost == null)
+                return;
+            try
+            {
+                serviceHost.Close();
+            }
+            catch
+            {
+                serviceHost.Abort();
+            }
+        }
+    }
+}
