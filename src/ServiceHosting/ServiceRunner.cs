@@ -119,18 +119,31 @@ namespace ServiceHosting
         }
 
         /// <summary>
-        /// Hosts a contract at net.tcp://host:port/ContractName; host 127.0.0.1, or localhost when remote access is allowed.
+        /// net.tcp://host:port/ContractName; host 127.0.0.1, or localhost when remote access is allowed.
         /// </summary>
-        public static ServiceHost OpenHost(object service, Type contract, int port)
+        public static string Address(Type contract, int port)
         {
             string host = ServiceConfig.AllowRemoteAccess ? "localhost" : "127.0.0.1";
+            return "net.tcp://" + host + ":" + port + "/" + contract.Name;
+        }
+
+        /// <summary>
+        /// The binding of both services, for their clients too: no security, messages up to QueryMaxBuffer.
+        /// </summary>
+        public static NetTcpBinding CreateBinding()
+        {
             NetTcpBinding binding = new NetTcpBinding(SecurityMode.None);
             binding.MaxReceivedMessageSize = ServiceConfig.QueryMaxBuffer;
             binding.MaxBufferPoolSize = ServiceConfig.QueryMaxBuffer;
             binding.MaxBufferSize = (int)Math.Min(int.MaxValue, ServiceConfig.QueryMaxBuffer);
             binding.ReaderQuotas = XmlDictionaryReaderQuotas.Max;
+            return binding;
+        }
+
+        public static ServiceHost OpenHost(object service, Type contract, int port)
+        {
             ServiceHost serviceHost = new ServiceHost(service);
-            serviceHost.AddServiceEndpoint(contract, binding, "net.tcp://" + host + ":" + port + "/" + contract.Name);
+            serviceHost.AddServiceEndpoint(contract, CreateBinding(), Address(contract, port));
             serviceHost.Open();
             return serviceHost;
         }

@@ -68,7 +68,7 @@ namespace SyncService.Tests
         }
 
         /// <summary>Mono makes AppSettings afresh from its cached configuration on each read: the setting goes there.</summary>
-        private static void SetSetting(string key, string value)
+        internal static void SetSetting(string key, string value)
         {
             object system = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
             var config = (System.Configuration.Configuration)system.GetType().GetProperty("Configuration", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(system, null);
