@@ -1,5 +1,6 @@
 using System;
 using System.ServiceModel;
+using System.ServiceModel.Channels;
 using System.Threading;
 using System.Xml;
 using App.Models;
@@ -128,15 +129,23 @@ namespace ServiceHosting
         }
 
         /// <summary>
-        /// The binding of both services, for their clients too: no security, messages up to QueryMaxBuffer.
+        /// The binding of both services, for their clients too: net.tcp with no security, messages up to
+        /// QueryMaxBuffer, and no transaction flow (Mono's transaction channels leave their TransactionScope as the
+        /// ambient transaction of the threads they run on, which database connections would then join).
         /// </summary>
-        public static NetTcpBinding CreateBinding()
+        public static Binding CreateBinding()
         {
-            NetTcpBinding binding = new NetTcpBinding(SecurityMode.None);
-            binding.MaxReceivedMessageSize = ServiceConfig.QueryMaxBuffer;
-            binding.MaxBufferPoolSize = ServiceConfig.QueryMaxBuffer;
-            binding.MaxBufferSize = (int)Math.Min(int.MaxValue, ServiceConfig.QueryMaxBuffer);
-            binding.ReaderQuotas = XmlDictionaryReaderQuotas.Max;
+            NetTcpBinding tcp = new NetTcpBinding(SecurityMode.None);
+            tcp.MaxReceivedMessageSize = ServiceConfig.QueryMaxBuffer;
+            tcp.MaxBufferPoolSize = ServiceConfig.QueryMaxBuffer;
+            tcp.MaxBufferSize = (int)Math.Min(int.MaxValue, ServiceConfig.QueryMaxBuffer);
+            tcp.ReaderQuotas = XmlDictionaryReaderQuotas.Max;
+            CustomBinding binding = new CustomBinding();
+            foreach (BindingElement element in tcp.CreateBindingElements())
+            {
+                if (!(element is TransactionFlowBindingElement))
+                    binding.Elements.Add(element);
+            }
             return binding;
         }
 

@@ -26,7 +26,7 @@ namespace SyncService.Tests
 
         public void Dispose()
         {
-            using (var conn = new MySqlConnection(env.ConnectionString + ";AutoEnlist=false"))
+            using (var conn = new MySqlConnection(env.ConnectionString))
             {
                 conn.Open();
                 new MySqlCommand("DROP DATABASE IF EXISTS `" + db + "`; DROP DATABASE IF EXISTS `" + db + "_new`", conn).ExecuteNonQuery();
@@ -99,7 +99,7 @@ namespace SyncService.Tests
                 Assert.NotEqual(SyncConnectResultCode.SUCC, client.TestSyncAddress(Address(null, "wrong")).Code);
 
                 Assert.True(client.CreateNewDatabase(Address(null), db));
-                using (var conn = new MySqlConnection(env.ConnectionString + ";AutoEnlist=false"))
+                using (var conn = new MySqlConnection(env.ConnectionString))
                 {
                     conn.Open();
                     new MySqlCommand("CREATE TABLE `" + db + "`.t (id INT PRIMARY KEY, name VARCHAR(20)); INSERT INTO `" + db + "`.t VALUES (1,'a'),(2,'b')", conn).ExecuteNonQuery();
