@@ -38,14 +38,8 @@ namespace ServiceHosting
         public void Start()
         {
             Log(LogType.Info, SystemLogID.SERVICE_STARTING, 1L);
-            try
-            {
-                ProgressHub<MailSenderManager>.Instance.LoadDataByXMLFile();
-            }
-            catch (Exception ex)
-            {
-                Log(LogType.Error, SystemLogID.SERVICE_DATA_READ_FAIL, 1L, ex.Message);
-            }
+            // A store logs its own read failure; the project and schedule stores are read by ReloadTaskList below.
+            ProgressHub<MailSenderManager>.Instance.LoadDataByXMLFile();
             ServiceConfig.WireCallbacks();
 
             sampler = new TrafficSampler();
@@ -95,7 +89,7 @@ namespace ServiceHosting
             }
             catch (Exception ex)
             {
-                Log(LogType.Error, SystemLogID.SERVICE_START_FAIL, 1L, ServiceConfig.ThirdPartyPort.ToString(), ex.Message);
+                Log(LogType.Error, SystemLogID.SERVICE_START_FAIL, 1L, ex.Message);
             }
             Log(LogType.Info, SystemLogID.SERVICE_STARED, 1L);
         }

@@ -283,9 +283,9 @@ public class SchedulerTests
 
     // What TryStartTask and RunWork do behind the licence check: a job from CreateJob(), initialised for the
     // project's item in the scheduler's list (System: with its first schedule), queued in the scheduler's pool.
-    private void StartJob(SyncProjectTask task, int n, StartupType startupType)
+    internal static void StartJob(SyncProjectTask task, long projectId, StartupType startupType)
     {
-        SyncProjectTask.TaskItem item = RunnerField<List<SyncProjectTask.TaskItem>>(task, "taskList").First(i => i.ProjectInfo.Id == b + n);
+        SyncProjectTask.TaskItem item = RunnerField<List<SyncProjectTask.TaskItem>>(task, "taskList").First(i => i.ProjectInfo.Id == projectId);
         SyncProjectTask.ScheduleJob job = task.CreateJob();
         var schedule = startupType == StartupType.System ? item.ScheduleMap.First() : default(KeyValuePair<DBSyncTaskScheduleInfo, DBSyncTaskScheduleState>);
         job.Initialize(item, startupType, schedule.Key, schedule.Value);
@@ -329,10 +329,10 @@ public class SchedulerTests
                 Schedule(1, b + 3, true, true));
 
             DateTime before = DateTime.Now;
-            StartJob(task, 1, StartupType.User);
-            StartJob(task, 2, StartupType.User);
-            StartJob(task, 3, StartupType.System);
-            StartJob(task, 4, StartupType.User);
+            StartJob(task, b + 1, StartupType.User);
+            StartJob(task, b + 2, StartupType.User);
+            StartJob(task, b + 3, StartupType.System);
+            StartJob(task, b + 4, StartupType.User);
             Assert.True(task.IsTaskInPool(b + 4));
             WaitFor(() => Enumerable.Range(1, 4).All(i => !task.IsTaskInPool(b + i)), 120000);
 
@@ -373,8 +373,8 @@ public class SchedulerTests
                 // Both jobs wait on their locked first table until the lock goes.
                 locker.Open();
                 new MySqlCommand(string.Format("LOCK TABLES {0}.l1 WRITE, {0}.l2 WRITE", source), locker).ExecuteNonQuery();
-                StartJob(task, 1, StartupType.User);
-                StartJob(task, 2, StartupType.User);
+                StartJob(task, b + 1, StartupType.User);
+                StartJob(task, b + 2, StartupType.User);
                 WaitFor(() => task.GetPoolState().RunCount == 2 && task.GetProjectStates().Items.All(s => s.State == IsRun));
                 Thread.Sleep(1500);
                 Assert.True(task.IsTaskInPool(b + 1));

@@ -10,6 +10,7 @@ using TorlaLia.SyncNavigator.CommLib.ClientQuery.SyncService.SyncDB;
 using TorlaLia.SyncNavigator.CommLib.ScheduleService.TaskSchedule.Entity;
 using TorlaLia.SyncNavigator.CommLib.SyncService.SyncDB.Entity;
 using TorlaLia.SyncNavigator.SyncLib.Entity;
+using TorlaLia.SyncNavigator.SyncLib.SyncDB.Entity;
 using Xunit;
 
 namespace SyncService.Tests
@@ -146,6 +147,10 @@ namespace SyncService.Tests
                 Assert.Equal(0, client.DBSYNC_GetProjectState("app", "secret", 601));
 
                 Assert.Null(client.DBSYNC_GetProjectMessage("app", "secret", 601));
+                SchedulerTests.StartJob(task, 601, StartupType.User);
+                SchedulerTests.WaitFor(() => task.GetProjectState(601).StopTime != null);
+                string text = resDBSyncProjectStateMessageCode.ResourceManager.GetString(((DBSyncProjectStateMessageCode)task.GetProjectState(601).MessageCode).ToString());
+                Assert.Equal(text, client.DBSYNC_GetProjectMessage("app", "secret", 601));
                 Assert.Contains("7", client.DBSYNC_ParseDBLogMessage("app", "secret", 10000, "7"));
 
                 Assert.True(client.DBSYNC_SetProjectEnabled("app", "secret", 601, 0));
