@@ -19,6 +19,10 @@ using TorlaLia.SyncNavigator.SyncLib.SyncDB.Entity;
 using TrafficMonitoring;
 using Xunit;
 
+// The program's parts are process-wide (the scheduler, the stores, the settings, the traffic counter that every sync
+// run reports to): the test classes run one after another.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace SyncService.Tests
 {
     public class InfraTests
