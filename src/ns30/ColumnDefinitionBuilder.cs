@@ -26,6 +26,12 @@ namespace ns30
                     case "varbinary":
                         size = DBColumnInfo.FormatSingleObject(column.ColumnMaxLen);
                         break;
+                    case "enum":
+                    case "set":
+                        // The value list stands only in the full type, e.g. enum('a','b').
+                        string full = column.ColumnTypeDisplay;
+                        size = full != null && full.IndexOf('(') > 0 ? full.Substring(full.IndexOf('(')) : null;
+                        break;
                     case "decimal":
                     case "numeric":
                         string ps = column.ToSQLPercisionSacle();

@@ -170,6 +170,7 @@ namespace SyncService.Tests
 
             string def = ns30.ColumnDefinitionBuilder.SqlDatatypeToDbType(new DBColumnInfo { ColumnName = "Stock", ColumnType = "int", IsSigined = DBColumnInfo.IS_UNSIGNED, ColumnNullable = true }, false);
             Assert.Equal("`Stock` int unsigned NOT NULL", def);
+            Assert.Equal("`Kind` enum('a','b') NULL", ns30.ColumnDefinitionBuilder.SqlDatatypeToDbType(new DBColumnInfo { ColumnName = "Kind", ColumnType = "enum", ColumnTypeDisplay = "enum('a','b')", ColumnNullable = true }, true));
             conn.ExecuteNonQuery("ALTER TABLE `" + db + "`.`t` ADD " + def);
             DBColumnInfo stock = SchemaReader.Create(conn).GetColumns(db, null, "t", false, false, false).Single(c => c.ColumnName == "Stock");
             Assert.Equal(DBColumnInfo.IS_UNSIGNED, stock.IsSigined);
