@@ -28,7 +28,11 @@ namespace ns30
                         break;
                     case "enum":
                     case "set":
-                        // The value list stands only in the full type, e.g. enum('a','b').
+                    case "bit":
+                    case "datetime":
+                    case "timestamp":
+                    case "time":
+                        // The value list, width or fraction stands only in the full type, e.g. enum('a','b'), bit(8), datetime(3).
                         string full = column.ColumnTypeDisplay;
                         size = full != null && full.IndexOf('(') > 0 ? full.Substring(full.IndexOf('(')) : null;
                         break;

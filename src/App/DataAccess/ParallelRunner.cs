@@ -10,16 +10,12 @@ namespace App.DataAccess
     /// </summary>
     public class ParallelRunner
     {
-        private object owner;
-        private int parallelism;
         private int waitMilliseconds;
         private int attempts;
         private CancellationTokenSource cancelSource;
 
         public ParallelRunner(object owner, int parallelism, int waitMilliseconds, int attempts, CancellationTokenSource cancelSource)
         {
-            this.owner = owner;
-            this.parallelism = parallelism;
             this.waitMilliseconds = waitMilliseconds;
             this.attempts = attempts;
             this.cancelSource = cancelSource;

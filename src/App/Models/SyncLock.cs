@@ -1,9 +1,9 @@
 namespace App.Models
 {
-	/// <summary>
-	/// A lock object, used only as a monitor.
-	/// </summary>
-	public sealed class SyncLock
-	{
-	}
+    /// <summary>
+    /// A lock object, used only as a monitor.
+    /// </summary>
+    public sealed class SyncLock
+    {
+    }
 }

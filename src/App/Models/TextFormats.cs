@@ -2,15 +2,15 @@ using System.Drawing;
 
 namespace App.Models
 {
-	public static class TextFormats
-	{
-		/// <summary>
-		/// Centred both ways, on one line.
-		/// </summary>
-		public static readonly StringFormat stringFormat_0 = new StringFormat(StringFormatFlags.NoWrap)
-		{
-			Alignment = StringAlignment.Center,
-			LineAlignment = StringAlignment.Center
-		};
-	}
+    public static class TextFormats
+    {
+        /// <summary>
+        /// Centred both ways, on one line.
+        /// </summary>
+        public static readonly StringFormat stringFormat_0 = new StringFormat(StringFormatFlags.NoWrap)
+        {
+            Alignment = StringAlignment.Center,
+            LineAlignment = StringAlignment.Center
+        };
+    }
 }
