@@ -19,7 +19,7 @@ using TrafficMonitoring;
 namespace ServiceHosting
 {
     /// <summary>
-    /// Starts the service's modules in order and stops them in reverse. A module that fails to start is
+    /// Starts the service's modules in order, and stops them services first. A module that fails to start is
     /// logged and the rest go on.
     /// </summary>
     public class ServiceRunner

@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Data.Common;
 using System.ServiceModel;
 using App.DataAccess;
 using App.Models;
@@ -35,7 +36,14 @@ namespace ServiceHosting
                 ConnectionOptions options = new ConnectionOptions(ServiceConfig.QueryDbTimeout, addr.DBCharset, addr.ConnectionComplex);
                 if (session.ConnectToAddress(addr, options, 1).Code != SyncConnectResultCode.SUCC)
                     return false;
-                session.Connector.ExecuteNonQuery("CREATE DATABASE " + session.Connector.EscapeName(dbName));
+                try
+                {
+                    session.Connector.ExecuteNonQuery("CREATE DATABASE " + session.Connector.EscapeName(dbName));
+                }
+                catch (DbException)
+                {
+                    // An existing database, or a name the server refuses: the answer below tells which.
+                }
             }
             return SyncerRegistry.CheckDatabaseExists(addr, dbName, ServiceConfig.QueryDbTimeout);
         }

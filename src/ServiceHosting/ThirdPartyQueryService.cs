@@ -60,7 +60,7 @@ namespace ServiceHosting
 
         public long DBSYNC_FindUIDByGUID(string validID, string validPwd, string guid)
         {
-            if (!IsValid(validID, validPwd))
+            if (!IsValid(validID, validPwd) || string.IsNullOrEmpty(guid))
                 return 0;
             DBSyncProjectInfo found = ProgressHub<ProjectInfoMapper>.Instance.Select().Items.Find(info => info.GUID == guid);
             return found == null ? 0 : found.Id;

@@ -258,10 +258,10 @@ namespace SyncService.Tests
             info.ConfigInfo.Content_AllowCreateNewTable = true;
             Assert.True(Sync(info).Result);
             // A new source column reaches the target with Content_AllowRewriterDestStruct.
-            Sql("ALTER TABLE t ADD COLUMN extra INT NULL; UPDATE t SET extra = id * 10;", src);
+            Sql("ALTER TABLE t ADD COLUMN extra INT NULL, ADD COLUMN more INT NULL; UPDATE t SET extra = id * 10, more = id;", src);
             info.ConfigInfo.Content_AllowRewriterDestStruct = true;
             Assert.True(Sync(info).Result);
-            Assert.Equal(new[] { "1|10", "2|20" }, Rows(dst, "SELECT id, extra FROM t ORDER BY id"));
+            Assert.Equal(new[] { "1|10|1", "2|20|2" }, Rows(dst, "SELECT id, extra, more FROM t ORDER BY id"));
 
             // Rows that left the source's mask range stay with Content_Deny_DeleteRedundance or IsOldArchMode, and go without.
             Sql("UPDATE t SET _SYNC_RECV_FROM_V2 = '2020-01-01' WHERE id = 1", src);

@@ -100,6 +100,7 @@ namespace SyncService.Tests
                 Assert.NotEqual(SyncConnectResultCode.SUCC, client.TestSyncAddress(Address(null, "wrong")).Code);
 
                 Assert.True(client.CreateNewDatabase(Address(null), db));
+                Assert.True(client.CreateNewDatabase(Address(null), db));
                 using (var conn = new MySqlConnection(env.ConnectionString))
                 {
                     conn.Open();

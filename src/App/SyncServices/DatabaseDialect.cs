@@ -500,10 +500,13 @@ namespace App.SyncServices
             {
                 if (FindColumn(this.TableColumns, column.ColumnName) == null) missing.Add(column);
             }
-            if (missing.Count > 0)
+            // One ALTER a column: MySQL takes no comma list after a single ADD.
+            foreach (DBColumnInfo column in missing)
             {
-                this._connector.ExecuteNonQuery(GetAddColumnsSql(missing, true));
-                this.TableColumns.AddRange(missing);
+                DBColumnInfoColl one = new DBColumnInfoColl();
+                one.Add(column);
+                this._connector.ExecuteNonQuery(GetAddColumnsSql(one, true));
+                this.TableColumns.Add(column);
             }
         }
 
@@ -821,9 +824,11 @@ namespace App.SyncServices
         public void SetOptions(RowCursor cursor)
         {
             string on = IdentityInsertStatement(true);
-            if (on == null || cursor.IsActive(this.mstr_TableFullName)) return;
+            if (on == null) return;
+            // Run before every write: a reconnected session has lost the setting.
             this._connector.ExecuteNonQuery(on);
-            cursor.Register(this.mstr_TableFullName, IdentityInsertStatement(false));
+            if (!cursor.IsActive(this.mstr_TableFullName))
+                cursor.Register(this.mstr_TableFullName, IdentityInsertStatement(false));
         }
 
         /// <summary>True (and counted) for a date the other database can not hold.</summary>

@@ -24,7 +24,7 @@ namespace TorlaLia.DevFrameworkLib.TaskSchedule.Entity
     public class TaskScheduleObject : BaseObject
     {
         private bool _isUsed = true;
-        private bool _isAutom = true;
+        private bool _isAutom;
         private bool _isExpired;
         private TaskScheduleCheckType _checkType;
         private DateTime _runTime;
