@@ -9,6 +9,7 @@ namespace ns69
 	/// <summary>
 	/// Writes log entries: one line per entry, appended to LOG/SystemLog/yyyyMMdd.log (system entries)
 	/// or LOG/DBSyncLog/yyyyMMdd.log (db-sync entries) under the program's folder, and to the console.
+	/// An entry's Datas2 (the arguments of its message) follow the text on its line.
 	/// </summary>
 	public static class LogFormatter<T> where T : LogInfo
 	{
@@ -36,6 +37,10 @@ namespace ns69
 				}
 				DateTime time = entry.EntryTime == DateTime.MinValue ? DateTime.Now : entry.EntryTime;
 				string line = string.Format("{0:yyyy-MM-dd HH:mm:ss}\t{1}\t{2}\t{3}\t{4}", time, entry.Type, entry.EventID, entry.SourceID, text);
+				if (entry.Datas2 != null && entry.Datas2.Length > 0)
+				{
+					line += "\t" + string.Join(" | ", entry.Datas2);
+				}
 				try
 				{
 					Console.WriteLine(line);

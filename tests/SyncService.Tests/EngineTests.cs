@@ -101,8 +101,13 @@ namespace SyncService.Tests
         /// </summary>
         private static bool Logged(Run run, Code code)
         {
+            return LogLines(run).Any(l => l.Split('\t')[4].EndsWith("code " + (int)code));
+        }
+
+        private static IEnumerable<string> LogLines(Run run)
+        {
             string file = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "LOG", "DBSyncLog", DateTime.Now.ToString("yyyyMMdd") + ".log");
-            return System.IO.File.ReadAllLines(file).Any(l => l.Contains("\t" + run.Info.Id + "\t") && l.EndsWith("code " + (int)code));
+            return System.IO.File.ReadAllLines(file).Where(l => l.Contains("\t" + run.Info.Id + "\t"));
         }
 
         private static void AssertFailed(Run run, Code code)
@@ -200,6 +205,10 @@ namespace SyncService.Tests
             Assert.Equal(SyncState.IsErr, run.Item(0).State);
             Assert.Equal((int)Code.SOURCE_CONNECT_FAIL_ARGS, run.Item(0).MessageCode);
             Assert.Equal((int)Code.SYNC_STOP_FAIL, run.State.MessageCode);
+            // The server's refusal is kept in the item's message, in its log line and in the client's answer.
+            Assert.Contains("Access denied", run.Item(0).MessageArgs.Last());
+            Assert.Contains(LogLines(run), l => l.Contains("code " + (int)Code.SOURCE_CONNECT_FAIL_ARGS + "\t") && l.Contains("t1") && l.Contains("Access denied"));
+            Assert.Contains("Access denied", SyncerRegistry.GetDatabaseNames(Address(src, pwd: "wrong"), 5).MessageArgs[0]);
 
             run = Project("t1");
             run.Info.DestAddress.SyncerName = "NO-SYNCER";

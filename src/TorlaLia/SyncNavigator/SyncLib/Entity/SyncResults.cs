@@ -51,6 +51,12 @@ namespace TorlaLia.SyncNavigator.SyncLib.Entity
             : base(code, args)
         {
         }
+
+        public override string ParseMessage()
+        {
+            string[] args = this.MessageArgs;
+            return args == null || args.Length == 0 ? this.Code.ToString() : this.Code + ": " + string.Join(" ", args);
+        }
     }
 
     /// <summary>
