@@ -64,7 +64,7 @@ namespace SyncEngine
             foreach (DBColumnInfo column in sourceColumns)
             {
                 string destName = DestName(renames, column.ColumnName);
-                if (IsSourceIdColumn(column.ColumnName) || !Contains(destColumns, destName)) continue;
+                if (IsSourceIdColumn(column.ColumnName) || IsRenameTarget(renames, column.ColumnName) || !Contains(destColumns, destName)) continue;
                 selected.Add(column.ColumnName);
                 insertColumns.Add(destName);
             }
@@ -81,6 +81,19 @@ namespace SyncEngine
             return string.Equals(name, SyncAddress.DEFAULT_SOURCE_ID_FIELD_NAME, StringComparison.OrdinalIgnoreCase);
         }
 
+        /// <summary>
+        /// Whether another source column takes this column's name in the target (the source mask
+        /// taking the target mask name): the source's own column of that name is not transferred.
+        /// </summary>
+        private static bool IsRenameTarget(CommDicString renames, string sourceName)
+        {
+            foreach (CommDicItem<string> item in renames)
+            {
+                if (string.Equals(item.Prop_0, sourceName, StringComparison.OrdinalIgnoreCase) && !string.Equals(item.String_0, sourceName, StringComparison.OrdinalIgnoreCase)) return true;
+            }
+            return false;
+        }
+
         private static string DestName(CommDicString renames, string sourceName)
         {
             foreach (CommDicItem<string> item in renames)
@@ -92,15 +105,17 @@ namespace SyncEngine
 
         /// <summary>
         /// The source columns to transfer, named as in the target: the source mask column takes
-        /// the target mask name. renames lists each renamed column (source name, target name).
+        /// the target mask name, and the source's own column of that name is left out. renames lists
+        /// each renamed column (source name, target name).
         /// </summary>
         public static DBColumnInfoColl smethod_2(DBSyncProjectItem item, DBColumnInfoColl sourceColumns, string[] keys, string sourceMaskName, string destMaskName, bool mergeMode, out CommDicString renames)
         {
             renames = new CommDicString();
             DBColumnInfoColl result = new DBColumnInfoColl();
+            bool maskRenamed = Contains(sourceColumns, sourceMaskName) && !string.Equals(sourceMaskName, destMaskName, StringComparison.OrdinalIgnoreCase);
             foreach (DBColumnInfo column in sourceColumns)
             {
-                if (IsSourceIdColumn(column.ColumnName)) continue;
+                if (IsSourceIdColumn(column.ColumnName) || (maskRenamed && string.Equals(column.ColumnName, destMaskName, StringComparison.OrdinalIgnoreCase))) continue;
                 if (string.Equals(column.ColumnName, sourceMaskName, StringComparison.OrdinalIgnoreCase) && !string.Equals(sourceMaskName, destMaskName, StringComparison.OrdinalIgnoreCase))
                 {
                     renames.Add(new CommDicItem<string>(column.ColumnName, destMaskName));

@@ -245,6 +245,37 @@ namespace SyncService.Tests
         }
 
         [Fact]
+        public void Exchange_ATableThatWasATargetServesAsASource()
+        {
+            // A and B exchange t both ways: once B has been a target it holds the target mask column, and
+            // as a source its own mask takes that name. A chain A->B->C passes the rows on.
+            string a = NewDb("a", Table);
+            string b = NewDb("b", "CREATE TABLE t (id INT PRIMARY KEY, name VARCHAR(20)); INSERT INTO t VALUES (11,'x');");
+            string c = NewDb("c", null);
+            DBSyncProjectInfo ab = Project(a, b, "t"), ba = Project(b, a, "t"), bc = Project(b, c, "t");
+            ab.ConfigInfo.Scenario_ModeEXCHW1 = ba.ConfigInfo.Scenario_ModeEXCHW1 = true;
+            ab.SourceUniqueValue = 1;
+            ba.SourceUniqueValue = 2;
+            const string rows = "SELECT id, name FROM t ORDER BY id";
+            foreach (DBSyncProjectInfo info in new[] { ab, ba, ab })
+            {
+                Run run = Sync(info);
+                Assert.True(run.Result, run.Item(0).MessageCode + " " + string.Join(";", run.Item(0).MessageArgs ?? new string[0]));
+                if (info == ba)
+                {
+                    Thread.Sleep(1100);
+                    Sql("INSERT INTO t (id, name) VALUES (3,'c'); UPDATE t SET name='B' WHERE id=2; DELETE FROM t WHERE id=1;", a);
+                    Sql("INSERT INTO t (id, name) VALUES (12,'y');", b);
+                }
+            }
+            Assert.True(Sync(ba).Result);
+            Assert.Equal(new[] { "2|B", "3|c", "11|x", "12|y" }, Rows(a, rows));
+            Assert.Equal(Rows(a, rows), Rows(b, rows));
+            Assert.True(Sync(bc).Result);
+            Assert.Equal(Rows(b, rows), Rows(c, rows));
+        }
+
+        [Fact]
         public void TableOptions()
         {
             string src = NewDb("s", Table + "CREATE TABLE u (id INT PRIMARY KEY, name VARCHAR(20), d DATETIME NULL);"
