@@ -95,6 +95,7 @@ namespace TrafficMonitoring
 		public static bool BeginSampling()
 		{
 			lock (lockObject1)
+			lock (lockObject2)
 			{
 				if (!isRunning)
 				{
@@ -118,6 +119,7 @@ namespace TrafficMonitoring
 		public static bool EndSampling()
 		{
 			lock (lockObject1)
+			lock (lockObject2)
 			{
 				if (isRunning)
 				{

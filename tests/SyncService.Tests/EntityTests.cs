@@ -6,6 +6,7 @@ using System.Xml.Serialization;
 using TorlaLia.CommLibrary.Entity;
 using TorlaLia.DataConnector.ClassDriver.Entity;
 using TorlaLia.DataConnector.Entity.ConnectionComplex;
+using TorlaLia.SyncNavigator.CommLib.LogService.Entity;
 using TorlaLia.SyncNavigator.CommLib.SyncService.SyncDB.Entity;
 using TorlaLia.SyncNavigator.SyncLib.Entity;
 using TorlaLia.SyncNavigator.SyncLib.SyncDB.Entity;
@@ -96,6 +97,12 @@ namespace SyncService.Tests
             Assert.Equal(4, back.TransContent[0].Int64_0);
             Assert.Equal("id > 1", back.TransContent[0].TransContent.TransConds);
             Assert.NotNull(back.ConfigInfo);
+
+            // A log entry takes the XML form too, and keeps its type.
+            var logSerializer = new XmlSerializer(typeof(LogInfo));
+            writer = new StringWriter();
+            logSerializer.Serialize(writer, new LogInfo { Type = LogType.Error });
+            Assert.Equal(LogType.Error, ((LogInfo)logSerializer.Deserialize(new StringReader(writer.ToString()))).Type);
         }
 
         private static T WcfRoundTrip<T>(T value)

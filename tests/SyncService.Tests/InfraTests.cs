@@ -156,6 +156,24 @@ namespace SyncService.Tests
                 Thread.Sleep(1200);
                 Assert.Empty(TrafficSampler.GetSamples());
                 Assert.False(TrafficSampler.IsSampling());
+
+                // Sampling begun and ended while the samples are read: a reader sees the whole window or none.
+                int seen = 0;
+                Thread reader = new Thread(() =>
+                {
+                    for (int i = 0; i < 20000 && seen == 0; i++)
+                    {
+                        int length = TrafficSampler.GetSamples().Length;
+                        if (length != 0 && length != 60) seen = length;
+                    }
+                });
+                reader.Start();
+                while (reader.IsAlive)
+                {
+                    TrafficSampler.BeginSampling();
+                    TrafficSampler.EndSampling();
+                }
+                Assert.Equal(0, seen);
             }
             finally
             {

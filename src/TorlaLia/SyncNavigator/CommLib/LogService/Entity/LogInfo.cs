@@ -29,7 +29,7 @@ namespace TorlaLia.SyncNavigator.CommLib.LogService.Entity
         /// <summary>
         /// 記錄類型
         /// </summary>
-        [DefaultValue(LogLevel.LEVEL_2)]
+        [DefaultValue(LogType.Info)]
         public LogType Type
         {
             get { return this._type; }
