@@ -730,7 +730,7 @@ namespace SyncEngine
                 {
                     itemState.State = SyncState.IsErr;
                     itemState.StopTime = System.DateTime.Now;
-                    this.SetItemMessage(itemState, DBSyncProjectStateMessageCode.SOURCE_CHECK_CONN_FAIL_ARGS, new string[] { "2", this.projectInfo.DestAddress.ConnAddress, gGWalkSourceTableName, gDestError + "" }, true, 1f);
+                    this.SetItemMessage(itemState, DBSyncProjectStateMessageCode.SOURCE_CHECK_CONN_FAIL_ARGS, new string[] { "2", this.projectInfo.DestAddress.ConnAddress, gGWalkDestTableName, gDestError + "" }, true, 1f);
                     return false;
                 }
                 
@@ -2036,8 +2036,10 @@ namespace SyncEngine
                                             this.SetItemMessage(itemState, DBSyncProjectStateMessageCode.SYNC_DATA_TYPE_CONVERT_FAIL_ARGS, new string[] { sourceTable.Label, ownerBegin + "", ownerEnd + "" }, true);
                                             return false;
                                         }
-                                        catch (System.Data.DBConcurrencyException)
+                                        catch (System.Data.DBConcurrencyException ex)
                                         {
+                                            this.SetItemMessage(itemState, DBSyncProjectStateMessageCode.SYNC_TRANER_TABLE_FAIL_ARGS, new string[] { destTable.Label, ownerBegin + "", ownerEnd + "", this.TrimErrorMessage(ex) }, true);
+                                            return false;
                                         }
                                         catch (System.Exception ex20)
                                         {

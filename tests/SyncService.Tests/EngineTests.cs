@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Globalization;
 using System.Linq;
 using System.Threading;
 using App.DataAccess;
@@ -277,6 +278,20 @@ namespace SyncService.Tests
             Assert.Equal("SELECT CONVERT(BIGINT,MAX(a)) m2,COUNT(*) c FROM (SELECT TOP 100 [ts] a FROM [cat].[dbo].[t]  WHERE [ts] BETWEEN CONVERT(BIGINT,5) AND CONVERT(BIGINT,9)  AND (id > 0) ORDER BY [ts]) TAB_1", table.TopMax(5, 100, 9));
             Assert.Equal("DELETE FROM [cat].[dbo].[t] WHERE [ts] NOT BETWEEN CONVERT(BIGINT,5) AND CONVERT(BIGINT,9)  AND (id > 0)", table.DeleteRange(5, 9, false));
             Assert.Equal("SELECT CONVERT(BIGINT,[ts])  FROM [cat].[dbo].[t]  WHERE [ts] BETWEEN CONVERT(TIMESTAMP,CAST(5 AS BIGINT)) AND CONVERT(TIMESTAMP,CAST(9 AS BIGINT))  AND (id > 0) ORDER BY [ts]", table.Ordered(5, 9, true));
+
+            // As the target of a MySQL source (merge mode) the dates are written the same way in every culture.
+            var target = new SqlServerProbe(DataProviderFactory.CreateConnector(DBVersion.SQLServer, null));
+            target.Synchronize(peer, SyncDirection.Dest, false, "cat", "dbo", "t", null, null, 1);
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                Assert.Contains("DATEDIFF(ss,'1970-01-01T00:00:00.000',", target.Ordered(5, 9, false));
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
 
             // Two small runs of the delete set combine into one range with an IN list of target literals.
             var set = new FilterSet(10, 10);

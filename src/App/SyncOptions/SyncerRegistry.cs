@@ -59,7 +59,8 @@ namespace App.SyncOptions
             {
                 // Each registered type gets a fresh instance to answer the question. These
                 // instances are not reused for sessions.
-                validInfo.Add((Activator.CreateInstance(syncer) as ISyncSession).GetAddressValidation());
+                using (ISyncSession helper = Activator.CreateInstance(syncer) as ISyncSession)
+                    validInfo.Add(helper.GetAddressValidation());
             }
             return validInfo;
         }
@@ -69,7 +70,8 @@ namespace App.SyncOptions
             foreach (Type syncer in syncerTypes.Values)
             {
                 // Like GetAddressValidInfos, this builds one new instance per registered driver.
-                validInfo.Add((Activator.CreateInstance(syncer) as ISyncSession).GetEncodingInfo());
+                using (ISyncSession helper = Activator.CreateInstance(syncer) as ISyncSession)
+                    validInfo.Add(helper.GetEncodingInfo());
             }
             return validInfo;
         }
@@ -177,7 +179,7 @@ namespace App.SyncOptions
                 }
                 else
                 {
-                    return new OperationResult<string[]>(OperationResultCode.SutiableSyncerNotFound, new string[] { syncAddress.SyncerName });
+                    return OperationResult<string[]>.CreateResult(OperationResultCode.SutiableSyncerNotFound, new string[] { syncAddress.SyncerName });
                 }
             }
             catch (Exception ex)

@@ -416,7 +416,7 @@ namespace DataConnector.MySql
             // auto-increment.
             if (primaryKeyList.Length > 0)
             {
-                string primary = string.Format("PRIMARY KEY({0})", _connector.EscapeName(primaryKeyList.ToString()));
+                string primary = string.Format("PRIMARY KEY({0})", primaryKeyList.ToString());
                 BodyContent.Append(",");
                 BodyContent.AppendLine(primary);
             }

@@ -661,7 +661,7 @@ namespace DataConnector.SqlServer
 					// In Merge mode the value is returned as whole seconds after dateTime_0.
 					// DATEDIFF yields an int, so differences beyond about 68 years raise an
 					// overflow error.
-					query = "SELECT CONVERT(BIGINT,DATEDIFF(ss,'" + this.dateTime_0 + "',{0})) {5} FROM {1} {2} WHERE {0} BETWEEN {3} AND {4} {6} ORDER BY {0}";
+					query = "SELECT CONVERT(BIGINT,DATEDIFF(ss," + Connector.FormatDate(this.dateTime_0) + ",{0})) {5} FROM {1} {2} WHERE {0} BETWEEN {3} AND {4} {6} ORDER BY {0}";
 					lowValue = this.Cmd_FormatDateTimeValue(minValue);
 					highValue = this.Cmd_FormatDateTimeValue(maxValue);
 					break;
