@@ -195,6 +195,12 @@ namespace SyncService.Tests
             run = Project("t1", "t2").Go();
             Assert.True(run.Result);
             Assert.Equal(0, run.Item(0).AddCount + run.Item(0).DeleteCount + run.Item(1).AddCount + run.Item(1).DeleteCount);
+
+            // A timestamp with fractions is no mask (the ranges compare whole seconds): the worker adds its own.
+            Sql("CREATE TABLE `{0}`.fr (id INT PRIMARY KEY, ts TIMESTAMP(3) NOT NULL DEFAULT CURRENT_TIMESTAMP(3) ON UPDATE CURRENT_TIMESTAMP(3));"
+                + "INSERT INTO `{0}`.fr VALUES (1,'2024-01-01 00:00:00.700'),(2,'2024-01-01 00:00:01.300'),(3,'2024-01-01 00:00:05.900');");
+            Assert.True(Project("fr").Go().Result);
+            Assert.Equal("1|2|3", Rows(Sql("SELECT id FROM `{1}`.fr ORDER BY id")));
         }
 
         [Fact]

@@ -70,7 +70,8 @@ namespace DataConnector.MySql
 
 
         /// <summary>
-        /// Only timestamp qualifies as a mask field, matching DEFAULT_SOURCE_MASK_FIELD_TYPE.
+        /// Only timestamp qualifies as a mask field, matching DEFAULT_SOURCE_MASK_FIELD_TYPE: whole
+        /// seconds, since the ranges compare Unix seconds (a timestamp(3) would lose rows).
         /// Ordinary timestamp checks also accept datetime.
         /// </summary>
         protected override bool IsTimestampColumn(DBColumnInfo info, bool ForMaskField)
@@ -80,7 +81,7 @@ namespace DataConnector.MySql
                 switch (info.ColumnType)
                 {
                     case "timestamp":
-                        return true;
+                        return info.ColumnTypeDisplay == null || info.ColumnTypeDisplay.IndexOf('(') < 0;
                 }
             }
             else
