@@ -1876,7 +1876,7 @@ namespace SyncEngine
                                             if (bTransForAny)
                                             {
                                                 /* 转换 */
-                                                if (dtcStringColsCache == null)
+                                                if (dtcStringColsCache == null || dtcStringColsCache[0].Table != srcTable_single)
                                                 {
                                                     List<System.Data.DataColumn> dtcStringCols = new List<DataColumn>();
                                                     foreach (System.Data.DataColumn curDataCol in srcTable_single.Columns)

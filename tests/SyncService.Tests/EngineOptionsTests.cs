@@ -335,7 +335,8 @@ namespace SyncService.Tests
         public void Conversions_RunInTheirOrder()
         {
             string src = NewDb("s", "CREATE TABLE t1 (id INT PRIMARY KEY, v VARCHAR(20)); CREATE TABLE t2 LIKE t1; CREATE TABLE t3 LIKE t1;"
-                + "INSERT INTO t1 VALUES (1,'cafÃ©'); INSERT INTO t2 VALUES (1,'cafÃ©'); INSERT INTO t3 VALUES (1,'國語 ok'),(2,NULL);");
+                + "INSERT INTO t1 VALUES (1,'cafÃ©'); INSERT INTO t2 VALUES (1,'cafÃ©'); INSERT INTO t3 VALUES (1,'國語 ok'),(2,NULL);"
+                + "INSERT INTO t3 SELECT seq + 2, '語' FROM seq_1_to_600;");
             string dst = NewDb("d", null);
             DBSyncProjectInfo info = Project(src, dst, "t1", "t2", "t3");
             for (int i = 0; i < 2; i++)
@@ -349,10 +350,13 @@ namespace SyncService.Tests
                 tc.Convert_String_CharsetType_Order = 2 - i;
             }
             info.TransContent[2].TransContent.Convert_String_LangType = TorlaLia.SyncNavigator.CommLib.SyncService.SyncDB.Entity.Conversion.StringLanguageConversion.ToSimplified;
+            // A small buffer moves t3 in more than one batch: every batch is converted.
+            info.ConfigInfo.Buffer_ReceiveBufferSize = 10;
             Assert.True(Sync(info).Result);
             Assert.Equal(new[] { "caf?" }, Rows(dst, "SELECT v FROM t1"));
             Assert.Equal(new[] { "caf??" }, Rows(dst, "SELECT v FROM t2"));
-            Assert.Equal(new[] { "国语 ok", "NULL" }, Rows(dst, "SELECT v FROM t3 ORDER BY id"));
+            Assert.Equal(new[] { "国语 ok", "NULL" }, Rows(dst, "SELECT v FROM t3 WHERE id < 3 ORDER BY id"));
+            Assert.Equal(new[] { "600" }, Rows(dst, "SELECT COUNT(*) FROM t3 WHERE v = '语'"));
         }
 
         /// <summary>A one-message SMTP server on 127.0.0.1; the task gives what the client sent.</summary>
